@@ -11,10 +11,11 @@ using FontAwesome.Sharp;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Garlevex.IVControls;
-using Garlevex.UserControls;
+using IV1Controls.IVControls;
+using IV1Controls.UserControls;
+using Garlevex;
 
-namespace Garlevex
+namespace IV1Controls
 {
     /// <summary>
     /// Stateless helper: every call builds a fresh Form, so dialogs never share controls or
@@ -49,13 +50,13 @@ namespace Garlevex
                 Font = new Font("Microsoft Sans Serif", 9.75f),
                 Size = new Size(buttonWidth, 30),
                 AutoSizeMode = AutoSizeMode.GrowAndShrink,
-                BackColor = MainVars.RGBColors.ButtonBackColor,
+                BackColor = MainColorVars.RGBColors.ButtonBackColor,
                 FlatStyle = FlatStyle.Flat,
                 ForeColor = Color.Gainsboro,
                 TabStop = false
             };
             button.FlatAppearance.BorderSize = 0;
-            button.FlatAppearance.MouseOverBackColor = MainVars.RGBColors.MouseHover;
+            button.FlatAppearance.MouseOverBackColor = MainColorVars.RGBColors.MouseHover;
             // The right edge of the button lands on currentRightPosition and its bottom sits
             // buttonSpacing above the form's bottom. With a 126-high box and a 30-high button, y =
             // 126 - 30 - 10 = 86.
@@ -131,7 +132,7 @@ namespace Garlevex
             {
                 MinimumSize = new Size(300, boxSize.Height),
                 FormBorderStyle = FormBorderStyle.None,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ClientSize = boxSize,
                 Text = title,
                 MaximizeBox = false,
@@ -143,7 +144,7 @@ namespace Garlevex
             // titleBarHeight, which the message label uses for its y position.
             Panel titleBar = new Panel
             {
-                BackColor = MainVars.RGBColors.TitleBar,
+                BackColor = MainColorVars.RGBColors.TitleBar,
                 Dock = DockStyle.Top,
                 Height = titleBarHeight
             };
@@ -166,7 +167,7 @@ namespace Garlevex
                 Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right)),
                 Flip = FontAwesome.Sharp.FlipOrientation.Normal,
                 BorderStyle = System.Windows.Forms.BorderStyle.None,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ForeColor = System.Drawing.Color.Gainsboro,
                 IconChar = FontAwesome.Sharp.IconChar.WindowClose,
                 IconColor = System.Drawing.Color.Gainsboro,
@@ -318,7 +319,7 @@ namespace Garlevex
             {
                 MinimumSize = new Size(300, boxSize.Height),
                 FormBorderStyle = FormBorderStyle.None,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ClientSize = boxSize,
                 Text = MyFunctions.PKtName,
                 MaximizeBox = false,
@@ -329,7 +330,7 @@ namespace Garlevex
             // Titelleiste
             Panel titleBar = new Panel
             {
-                BackColor = MainVars.RGBColors.TitleBar,
+                BackColor = MainColorVars.RGBColors.TitleBar,
                 Dock = DockStyle.Top,
                 Height = titleBarHeight
             };
@@ -351,7 +352,7 @@ namespace Garlevex
                 Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right)),
                 Flip = FontAwesome.Sharp.FlipOrientation.Normal,
                 BorderStyle = System.Windows.Forms.BorderStyle.None,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ForeColor = System.Drawing.Color.Gainsboro,
                 IconChar = FontAwesome.Sharp.IconChar.WindowClose,
                 IconColor = System.Drawing.Color.Gainsboro,
@@ -429,9 +430,9 @@ namespace Garlevex
                 Location = new Point(5, label.Bottom + 5),
                 Customizable = true,
                 Style = IVControls.TextBoxStyle.MatteLine,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ForeColor = Color.Gainsboro,
-                BorderFocusColor = MainVars.RGBColors.MouseHover,
+                BorderFocusColor = MainColorVars.RGBColors.MouseHover,
                 Text = input,
                 Font = new Font("Microsoft Sans Serif", 10)
             };
@@ -498,7 +499,7 @@ namespace Garlevex
             {
                 MinimumSize = new Size(300, boxSize.Height),
                 FormBorderStyle = FormBorderStyle.None,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ClientSize = boxSize,
                 Text = MyFunctions.PKtName,
                 MaximizeBox = false,
@@ -509,7 +510,7 @@ namespace Garlevex
             // Titelleiste
             Panel titleBar = new Panel
             {
-                BackColor = MainVars.RGBColors.TitleBar,
+                BackColor = MainColorVars.RGBColors.TitleBar,
                 Dock = DockStyle.Top,
                 Height = titleBarHeight
             };
@@ -531,7 +532,7 @@ namespace Garlevex
                 Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right)),
                 Flip = FontAwesome.Sharp.FlipOrientation.Normal,
                 BorderStyle = System.Windows.Forms.BorderStyle.None,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ForeColor = System.Drawing.Color.Gainsboro,
                 IconChar = FontAwesome.Sharp.IconChar.WindowClose,
                 IconColor = System.Drawing.Color.Gainsboro,
@@ -604,9 +605,9 @@ namespace Garlevex
                 Location = new Point(5, label.Bottom + 5),
                 Customizable = true,
                 Style = IVControls.TextBoxStyle.MatteLine,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ForeColor = Color.Gainsboro,
-                BorderFocusColor = MainVars.RGBColors.MouseHover,
+                BorderFocusColor = MainColorVars.RGBColors.MouseHover,
                 Text = input,
                 Font = new Font("Microsoft Sans Serif", 10)
             };
@@ -667,7 +668,7 @@ namespace Garlevex
             {
                 MinimumSize = new Size(300, boxSize.Height),
                 FormBorderStyle = FormBorderStyle.None,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ClientSize = boxSize,
                 Text = title,
                 MaximizeBox = false,
@@ -678,7 +679,7 @@ namespace Garlevex
             // Titelleiste
             Panel titleBar = new Panel
             {
-                BackColor = MainVars.RGBColors.TitleBar,
+                BackColor = MainColorVars.RGBColors.TitleBar,
                 Dock = DockStyle.Top,
                 Height = 35
             };
@@ -700,7 +701,7 @@ namespace Garlevex
                 Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right)),
                 Flip = FontAwesome.Sharp.FlipOrientation.Normal,
                 BorderStyle = System.Windows.Forms.BorderStyle.None,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ForeColor = System.Drawing.Color.Gainsboro,
                 IconChar = FontAwesome.Sharp.IconChar.WindowClose,
                 IconColor = System.Drawing.Color.Gainsboro,
@@ -763,9 +764,9 @@ namespace Garlevex
                 Location = new Point(5, 5),
                 Customizable = true,
                 Style = IVControls.TextBoxStyle.MatteLine,
-                BackColor = MainVars.RGBColors.FormBackColor,
+                BackColor = MainColorVars.RGBColors.FormBackColor,
                 ForeColor = Color.Gainsboro,
-                BorderFocusColor = MainVars.RGBColors.MouseHover,
+                BorderFocusColor = MainColorVars.RGBColors.MouseHover,
                 Text = input,
                 Font = new Font("Microsoft Sans Serif", 10)
             };

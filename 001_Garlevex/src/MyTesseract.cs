@@ -7,6 +7,7 @@ using SautinSoft.Document;
 using Path = System.IO.Path;
 using File = System.IO.File;
 using Bitmap = System.Drawing.Bitmap;
+using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using System.Drawing.Imaging;
 
 namespace Garlevex

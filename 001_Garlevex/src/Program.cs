@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Ticky_Task_Printer;
 
 namespace Garlevex
 {

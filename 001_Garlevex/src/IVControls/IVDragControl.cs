@@ -9,7 +9,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-namespace Garlevex.IVControls
+namespace IV1Controls.IVControls
 {
     public class IVDragControl : Component
     {

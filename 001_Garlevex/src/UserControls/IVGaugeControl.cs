@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Garlevex.UserControls
+namespace IV1Controls.UserControls
 {
     public class IVGaugeControl : UserControl
     {

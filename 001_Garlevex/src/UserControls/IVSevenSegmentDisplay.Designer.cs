@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Garlevex.UserControls
+namespace IV1Controls.UserControls
 {
     public class IVSevenSegmentDisplay : UserControl
     {
