@@ -67,7 +67,7 @@ namespace IV1Controls.UserControls
             set => textBox.ScrollBars = value;
         }
 
-        public new bool PasswordChar
+        public bool PasswordChar
         {
             get => isPasswordChar;
             set { isPasswordChar = value; textBox.UseSystemPasswordChar = value && !isPlaceholder; }
