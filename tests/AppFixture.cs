@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using ZXing;
 using Garlevex;
 
 namespace Ticky_Task_Printer.Tests
@@ -39,5 +43,40 @@ namespace Ticky_Task_Printer.Tests
             target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
 
         public static string Ini(string section, string key, string file = "") => MyFunctions.Get_InI(section, key, "", file);
+
+        /// <summary>
+        /// Runs action while answering every modal window that it opens with answer (as a person
+        /// pressing a button would); returns the texts shown in those windows, one entry a window.
+        /// </summary>
+        public static List<string> WithDialogs(Action action, DialogResult answer)
+        {
+            var seen = new List<string>();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                    {
+                        seen.Add(Texts(dialog));
+                        dialog.DialogResult = answer;
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return seen;
+        }
+
+        private static string Texts(Control control) =>
+            control.Text + "\n" + string.Join("\n", control.Controls.Cast<Control>().Select(Texts));
+
+        public static string PrintedLabel => Path.Combine(Path.GetTempPath(), "QrCode.png");
+
+        /// <summary>The text of the QR code on the printed label.</summary>
+        public static string ReadPrintedQrCode()
+        {
+            using (var bitmap = new Bitmap(PrintedLabel))
+                return new BarcodeReader().Decode(bitmap)?.Text;
+        }
     }
 }
