@@ -45,8 +45,8 @@ namespace Ticky_Task_Printer.Tests
         public static string Ini(string section, string key, string file = "") => MyFunctions.Get_InI(section, key, "", file);
 
         /// <summary>
-        /// Runs action while answering every modal window that it opens with answer (as a person
-        /// pressing a button would); returns the texts shown in those windows, one entry a window.
+        /// Runs action while answering every modal window that it opens by clicking its button of the
+        /// given result; returns the texts shown in those windows, one entry a window.
         /// </summary>
         public static List<string> WithDialogs(Action action, DialogResult answer)
         {
@@ -58,7 +58,7 @@ namespace Ticky_Task_Printer.Tests
                     foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
                     {
                         seen.Add(Texts(dialog));
-                        dialog.DialogResult = answer;
+                        Descendants(dialog).OfType<Button>().First(b => b.DialogResult == answer).PerformClick();
                     }
                 };
                 timer.Start();
@@ -67,8 +67,11 @@ namespace Ticky_Task_Printer.Tests
             return seen;
         }
 
+        private static IEnumerable<Control> Descendants(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
         private static string Texts(Control control) =>
-            control.Text + "\n" + string.Join("\n", control.Controls.Cast<Control>().Select(Texts));
+            control.Text + "\n" + string.Join("\n", Descendants(control).Select(c => c.Text));
 
         public static string PrintedLabel => Path.Combine(Path.GetTempPath(), "QrCode.png");
 
