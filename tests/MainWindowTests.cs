@@ -87,6 +87,9 @@ namespace Ticky_Task_Printer.Tests
                 App.Get<IconButton>(form, "iconButton2").PerformClick();
                 Assert.NotSame(settings, FrmSettings.Instance);
                 Assert.True(FrmSettings.Instance.Visible);
+                App.Get<IVTextBox>(form, "TextBoxEntry").Text = "4712";
+                App.Get<IVButton>(form, "ButtonPrint").PerformClick();
+                Assert.Equal("https://neu.example/t/4712", App.ReadPrintedQrCode());
                 FrmSettings.Instance.Close();
             }
         }

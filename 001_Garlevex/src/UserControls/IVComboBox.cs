@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -14,7 +13,6 @@ namespace IV1Controls.UserControls
     /// DropDownTextColor. The control draws BorderSize pixels of BorderColor round it, rounded when
     /// Style is Rounded. OnSelectedIndexChanged is raised whenever the chosen index changes.
     /// </summary>
-    [DefaultEvent("OnSelectedIndexChanged")]
     public class IVComboBox : UserControl
     {
         private readonly ComboBox cmbList = new ComboBox();
@@ -62,7 +60,6 @@ namespace IV1Controls.UserControls
 
         public ComboBox.ObjectCollection Items => cmbList.Items;
 
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public int SelectedIndex
         {
             get => cmbList.SelectedIndex;
@@ -105,6 +102,7 @@ namespace IV1Controls.UserControls
         public int BorderRadius { get => borderRadius; set { borderRadius = value; Invalidate(); } }
         public Color IconColor { get => iconColor; set { iconColor = value; btnIcon.Invalidate(); } }
         public ControlStyle Style { get => style; set { style = value; Invalidate(); } }
+        /// <summary>Kept for the designer: the combo box always draws in its own colours.</summary>
         public bool Customizable { get; set; }
 
         public override Color BackColor

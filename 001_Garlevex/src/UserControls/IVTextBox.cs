@@ -1,5 +1,3 @@
-using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -15,7 +13,6 @@ namespace IV1Controls.UserControls
     /// has not the focus shows PlaceHolderText in PlaceHolderColor. KeyDown and KeyPress of the inner
     /// box are raised on this control with the same arguments.
     /// </summary>
-    [DefaultEvent("TextChanged")]
     public class IVTextBox : UserControl
     {
         private readonly TextBox textBox = new TextBox();
@@ -40,10 +37,8 @@ namespace IV1Controls.UserControls
             Size = new Size(250, 30);
             textBox.Enter += (s, e) => { isFocused = true; RemovePlaceholder(); Invalidate(); };
             textBox.Leave += (s, e) => { isFocused = false; SetPlaceholder(); Invalidate(); };
-            textBox.TextChanged += (s, e) => OnTextChanged(e);
             textBox.KeyDown += (s, e) => OnKeyDown(e);
             textBox.KeyPress += (s, e) => OnKeyPress(e);
-            textBox.Click += (s, e) => OnClick(e);
         }
 
         public Color BorderColor { get => borderColor; set { borderColor = value; Invalidate(); } }
@@ -87,7 +82,6 @@ namespace IV1Controls.UserControls
             set { RemovePlaceholder(); placeHolderText = value ?? ""; SetPlaceholder(); }
         }
 
-        [Browsable(true), EditorBrowsable(EditorBrowsableState.Always), DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         public override string Text
         {
             get => isPlaceholder ? "" : textBox.Text;
