@@ -92,10 +92,6 @@ namespace SautinSoft.Document
     {
     }
 
-    public class RtfLoadOptions : LoadOptions
-    {
-    }
-
     public class OCROptions
     {
         public OCRMode OCRMode { get; set; }

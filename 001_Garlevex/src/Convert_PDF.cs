@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using PdfSharp.Drawing;
+using PdfSharp.Drawing.Layout;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using SautinSoft.Document;
@@ -33,7 +34,7 @@ namespace Garlevex
 
                 var imagePaths = new System.Collections.Generic.List<string>();
 
-                for (int i = 0; i < originalPdf.Pages.Count; i++)
+                for (int i = 0; i < paginator.Pages.Count; i++)
                 {
                     var tempImagePath = Path.GetTempFileName() + ".png";
                     var bitmap = paginator.Pages[i].Rasterize(imageSaveOptions, SautinSoft.Document.Color.White);
@@ -64,12 +65,13 @@ namespace Garlevex
                     }
                 }
 
-                // Embed the page images in a new PDF document
+                // Embed the page images in a new PDF document, each over its recognized text
                 var newPdf = new PdfDocument();
                 for (int i = 0; i < imagePaths.Count; i++)
                 {
                     var page = newPdf.AddPage();
                     var gfx = XGraphics.FromPdfPage(page);
+                    new XTextFormatter(gfx).DrawString(ocrTexts[i], new XFont("Arial", 10), XBrushes.Black, new XRect(0, 0, page.Width.Point, page.Height.Point));
                     using (var image = XImage.FromFile(imagePaths[i]))
                     {
                         gfx.DrawImage(image, 0, 0);
@@ -77,6 +79,13 @@ namespace Garlevex
                 }
 
                 newPdf.Save(InputFile);
+
+                // Remove the temporary page images and the empty files that GetTempFileName created
+                foreach (var image in imagePaths)
+                {
+                    File.Delete(image);
+                    File.Delete(image.Substring(0, image.Length - ".png".Length));
+                }
 
                 return InputFile;
             }
@@ -106,7 +115,8 @@ namespace Garlevex
                         var page1 = doc.AddPage();
                         var gfx = XGraphics.FromPdfPage(page1);
 
-                        // Embed image onto the PDF page
+                        // Embed image onto the PDF page, over its recognized text
+                        new XTextFormatter(gfx).DrawString(ocrText, new XFont("Arial", 10), XBrushes.Black, new XRect(0, 0, page1.Width.Point, page1.Height.Point));
                         using (var image = XImage.FromFile(InputFile))
                         {
                             gfx.DrawImage(image, 0, 0);
@@ -172,6 +182,7 @@ namespace Garlevex
                                             }
                                         }
                                     }
+                                    pageImage.Dispose();
                                 }
                             }
                         }
@@ -179,6 +190,7 @@ namespace Garlevex
                         {
                             Console.WriteLine("Error: " + ex.Message);
                             Console.WriteLine(ex.ToString());
+                            throw;
                         }
                     }
                 } // Close Renderer
@@ -209,7 +221,6 @@ namespace Garlevex
                 Console.WriteLine(
                     "Please be sure that you have Language data files (*.traineddata) in your folder \"tessdata\"");
                 Console.WriteLine("The Language data files can be download from here: https://github.com/tesseract-ocr/tessdata_fast");
-                Console.ReadKey();
                 throw new Exception("Error Tesseract: " + ex.Message);
             }
             finally

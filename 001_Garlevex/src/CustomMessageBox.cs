@@ -119,10 +119,10 @@ namespace IV1Controls
             // 2 * 90 + 1 * 10 + 20 = 210; for YesNoCancel: 3 * 90 + 2 * 10 + 20 = 310.
             int totalButtonsWidth = numberOfButtons * buttonWidth + (numberOfButtons - 1) * buttonSpacing + 20; // Additional padding for the buttons width
 
-            // Width is the larger of the button row and the message plus 40 pixels of margin. A
-            // 150-wide message with YesNo gives max(210, 190) = 210; height stacks message, title
-            // bar, button row and spacing: 16 + 35 + 45 + 30 = 126.
-            Size boxSize = new Size(Math.Max(totalButtonsWidth, messageSize.Width + 40),
+            // Width is the largest of the button row, the message plus 40 pixels of margin and the
+            // form's 300-pixel minimum. A 150-wide message with YesNo gives max(300, 210, 190) =
+            // 300; height stacks message, title bar, button row and spacing: 16 + 35 + 45 + 30 = 126.
+            Size boxSize = new Size(Math.Max(300, Math.Max(totalButtonsWidth, messageSize.Width + 40)),
                                     messageSize.Height + titleBarHeight + buttonsRowHeight + spacingBetweenButtons);
 
             // MinimumSize keeps the window at least 300 pixels wide and never shorter than the
@@ -249,7 +249,7 @@ namespace IV1Controls
             inputBox.Controls.Add(label);
 
             // The first button ends 10 pixels in from the right edge of the computed box; for a
-            // 210-wide box that is x = 200.
+            // 300-wide box that is x = 290.
             int currentRightPosition = boxSize.Width - buttonSpacing;
        
             switch (buttons)
@@ -259,7 +259,7 @@ namespace IV1Controls
                     break;
                 case MessageBoxButtons.YesNo:
                     // Added right to left, so Nein is rightmost and Ja appears to its left. In the
-                    // 210-wide example Nein spans 110 to 200 and Ja spans 10 to 100.
+                    // 300-wide example Nein spans 200 to 290 and Ja spans 100 to 190.
                     AddButtonToForm(inputBox, "Nein", DialogResult.No, boxSize, ref currentRightPosition);
                     AddButtonToForm(inputBox, "Ja", DialogResult.Yes, boxSize, ref currentRightPosition);
                     break;
@@ -280,8 +280,11 @@ namespace IV1Controls
 
 
             // Blocks until a button or the close icon closes the form, and returns that
-            // DialogResult to the caller.
-            return inputBox.ShowDialog();
+            // DialogResult to the caller; the form is disposed afterwards.
+            using (inputBox)
+            {
+                return inputBox.ShowDialog();
+            }
         }
 
         /// <summary>
@@ -461,6 +464,7 @@ namespace IV1Controls
                 // The text box contents are read only on OK, so edits made before cancelling are
                 // discarded.
                 input = textBox.Text;
+                inputBox.Dispose();
                 return DialogResult.OK;
             }
             else
@@ -469,6 +473,7 @@ namespace IV1Controls
                 // empty string, so callers cannot fall back on their prefilled value after a
                 // cancel.
                 input = "";
+                inputBox.Dispose();
                 return DialogResult.Cancel;
             }
         }
@@ -629,11 +634,13 @@ namespace IV1Controls
             if (inputBox.ShowDialog(parentForm) == DialogResult.OK)
             {
                 input = textBox.Text;
+                inputBox.Dispose();
                 return DialogResult.OK;
             }
             else
             {
                 input = "";
+                inputBox.Dispose();
                 return DialogResult.Cancel;
             }
         }
@@ -789,11 +796,13 @@ namespace IV1Controls
             if (inputBox.ShowDialog(parentForm) == DialogResult.OK)
             {
                 input = textBox.Text;
+                inputBox.Dispose();
                 return DialogResult.OK;
             }
             else
             {
                 input = "";
+                inputBox.Dispose();
                 return DialogResult.Cancel;
             }
         }

@@ -140,8 +140,8 @@ namespace Garlevex
 
 						string selectPart = ServerTyp == 0 ? "SELECT * FROM [artikel] WHERE (" : "SELECT * FROM `artikel` WHERE (";
 						string commonConditions = ServerTyp == 0
-								? $"COALESCE([internet], 1) = 1 OR COALESCE([Gesperrt], 1) = 0 OR COALESCE([Lieferbar], 1) = 0) AND [mandant] = '{Mandant}' AND COALESCE([{MyFunctions.ElmeBexZusatzFeldName1}], '') <> '' AND COALESCE([Bild1], '') <> ''"
-								: $"COALESCE(`internet`, 1) = 1 OR COALESCE(`Gesperrt`, 1) = 0 OR COALESCE(`Lieferbar`, 1) = 0) AND `mandant` = '{Mandant}' AND COALESCE(`{MyFunctions.ElmeBexZusatzFeldName1}`, '') <> '' AND COALESCE(`Bild1`, '') <> ''";
+								? $"COALESCE([internet], 1) = 0 OR COALESCE([Gesperrt], 0) = 1 OR COALESCE([Lieferbar], 1) = 0) AND [mandant] = '{Mandant}' AND COALESCE([{MyFunctions.ElmeBexZusatzFeldName1}], '') <> '' AND COALESCE([Bild1], '') <> ''"
+								: $"COALESCE(`internet`, 1) = 0 OR COALESCE(`Gesperrt`, 0) = 1 OR COALESCE(`Lieferbar`, 1) = 0) AND `mandant` = '{Mandant}' AND COALESCE(`{MyFunctions.ElmeBexZusatzFeldName1}`, '') <> '' AND COALESCE(`Bild1`, '') <> ''";
 						string artikelCondition = !string.IsNullOrEmpty(ArtikelNummer)
 								? (ServerTyp == 0 ? " AND COALESCE([Artikelnummer], '') = ?" : " AND COALESCE(`Artikelnummer`, '') = ?")
 								: (ServerTyp == 0 ? " AND COALESCE([Artikelnummer], '') <> ''" : " AND COALESCE(`Artikelnummer`, '') <> ''");
@@ -339,7 +339,7 @@ namespace Garlevex
 								JObject jObject = JObject.Parse(responseBody);
 
 								var supplierProductId = (string)jObject["supplierMetaData"]?["supplierProductId"] ?? "Standardwert";
-								var elmebexCategoryId = (string)jObject["supplierMetaData"]?["elmebexCategoryId"] ?? "Standardwert";
+								var elmebexCategoryId = (string)jObject["supplierMetaData"]?["elmebexCategoryId"] ?? "";
 								var AtikelName = (string)jObject["name"]?["de"] ?? "Standardname";
 
 								if (OnlyCategorieID)
@@ -651,7 +651,7 @@ namespace Garlevex
         {
             string CategorieID = "";
 
-            string elmebexCategory = reader["Artikelnummer"].ToString();
+            string elmebexCategory = reader["Warengruppe"].ToString();
             switch (elmebexCategory)
             {
                 case "4":
@@ -794,7 +794,7 @@ namespace Garlevex
 			await CollectPriceLine("https://elmebex.com/de/search/?q=" + artikelNummer + "&sort=price_desc", artikelNummer, pricesDict);
 
 			WriteSingleLineHeader(OutOut, DoAppend);
-			WriteSingleLineToCsv(pricesDict, VK2, OutOut, DoAppend);
+			WriteSingleLineToCsv(pricesDict, VK2, OutOut, true);
 
 			if (File.Exists(OutOut))
 			{

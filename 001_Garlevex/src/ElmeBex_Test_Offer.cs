@@ -12,8 +12,8 @@ namespace Garlevex
         // Helper method to create a TierPricing object
         private static TierPricing CreateTierPricing(string priceStr, string quantityStr)
         {
-            double price = Convert.ToDouble(priceStr);
-            double quantity = Convert.ToDouble(quantityStr);
+            double.TryParse(priceStr, out double price);
+            double.TryParse(quantityStr, out double quantity);
             if (price > 0 && quantity > 0)
             {
                 return new TierPricing
@@ -98,7 +98,7 @@ namespace Garlevex
                 inStock = true,
                 destinationCountries = new List<string>
                 {
-                    "BE", "EE", "LT", "AT", "SE", "CZ", "HU", "SK", "PL", "LU", "IT", "FI", "BG", "DK ", "FR", "HR", "PT", "SI", "ES", "RO", "NL", "LV", "GR", "DE"
+                    "BE", "EE", "LT", "AT", "SE", "CZ", "HU", "SK", "PL", "LU", "IT", "FI", "BG", "DK", "FR", "HR", "PT", "SI", "ES", "RO", "NL", "LV", "GR", "DE"
                 }
             };
 
@@ -148,7 +148,7 @@ namespace Garlevex
             string ZusatzFeld01 = reader["ZusatzFeld01"].ToString();
 
             TierPricing tierPricing1 = new TierPricing();
-            if (Convert.ToDouble(VK3) > 0 && Convert.ToDouble(ZusatzFeld01) > 0)
+            if (!string.IsNullOrEmpty(VK3) && !string.IsNullOrEmpty(ZusatzFeld01) && Convert.ToDouble(VK3) > 0 && Convert.ToDouble(ZusatzFeld01) > 0)
             {
                 tierPricing1.quantity = Convert.ToDouble(ZusatzFeld01);
                 tierPricing1.price = new Price { currency = "EUR", value = Convert.ToDouble(VK3) };
@@ -160,7 +160,7 @@ namespace Garlevex
             string ZusatzFeld02 = reader["ZusatzFeld02"].ToString();
 
             TierPricing tierPricing2 = new TierPricing();
-            if (Convert.ToDouble(VK4) > 0 && Convert.ToDouble(ZusatzFeld02) > 0)
+            if (!string.IsNullOrEmpty(VK4) && !string.IsNullOrEmpty(ZusatzFeld02) && Convert.ToDouble(VK4) > 0 && Convert.ToDouble(ZusatzFeld02) > 0)
             {
                 tierPricing2.quantity = Convert.ToDouble(ZusatzFeld02);
                 tierPricing2.price = new Price { currency = "EUR", value = Convert.ToDouble(VK4) };
@@ -193,7 +193,7 @@ namespace Garlevex
                     priceHidden = false,
                     price = new Price { currency = "EUR", value = Convert.ToDouble(reader["VK2"].ToString()) },
                     vatRate = 19.00,
-                    tierPricing = new List<TierPricing> { tierPricing1, tierPricing2 },
+                    tierPricing = new List<TierPricing> { tierPricing1, tierPricing2 }.Where(tier => tier.price != null).ToList(),
                     quantity = new Quantity { increment = 1, type = "piece" }
                 },
                 quantityOptions = new QuantityOptions { package = new Package { increment = "1", type = "piece" } },
@@ -202,7 +202,7 @@ namespace Garlevex
                 inStock = true,
                 destinationCountries = new List<string>
                 {
-                    "BE", "EE", "LT", "AT", "SE", "CZ", "HU", "SK", "PL", "LU", "IT", "FI", "BG", "DK ", "FR", "HR", "PT", "SI", "ES", "RO", "NL", "LV", "GR", "DE"
+                    "BE", "EE", "LT", "AT", "SE", "CZ", "HU", "SK", "PL", "LU", "IT", "FI", "BG", "DK", "FR", "HR", "PT", "SI", "ES", "RO", "NL", "LV", "GR", "DE"
                 }
             };
 

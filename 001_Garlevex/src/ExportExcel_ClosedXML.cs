@@ -19,15 +19,6 @@ namespace Garlevex
             if (reader.HasRows == true)
             {
                
-                    string elmeBexKategorie = ElmeBex_Main.Get_elmeBex_Kategorie(reader);
-                    if (string.IsNullOrEmpty(elmeBexKategorie))
-                    {
-                        elmeBexKategorie = reader[MyFunctions.ElmeBexZusatzFeldName2].ToString(); 
-                        if (string.IsNullOrEmpty(elmeBexKategorie))
-                        {
-                            elmeBexKategorie = MyFunctions.Get_InI("elmeBex", "InsertCategorieID", "951b1a55ebb344389362f0017225c86a", "");
-                        }
-                    }
                 string[] HeaderArray = { "supplier_product_id", "Name", "description", "enabled", "price", "currency", "vat", "price_unit", "price_quantity", "order_increment", "hidden_price", "dispatch_time", "condition", "destination_countries", "country_of_dispatch", "shipping_pricing_external_id", "main_image_url", "other_images_urls", "lang", "original_language", "in_stock", "elmebex_category_path", "tier_price1", "tier_quantity1", "tier_price2", "tier_quantity2", "ean", "Hersteller", "manufacturer" };
 
                 try
@@ -52,6 +43,15 @@ namespace Garlevex
                                 string otherImageUrls = "";
                                 mainImageUrls = AFS.GetImageUrls(reader, 1, 2);
                                 otherImageUrls = AFS.GetImageUrls(reader, 2, 11);
+                    string elmeBexKategorie = ElmeBex_Main.Get_elmeBex_Kategorie(reader);
+                    if (string.IsNullOrEmpty(elmeBexKategorie))
+                    {
+                        elmeBexKategorie = reader[MyFunctions.ElmeBexZusatzFeldName2].ToString(); 
+                        if (string.IsNullOrEmpty(elmeBexKategorie))
+                        {
+                            elmeBexKategorie = MyFunctions.Get_InI("elmeBex", "InsertCategorieID", "951b1a55ebb344389362f0017225c86a", "");
+                        }
+                    }
                                 MyFunctions.AddPurMessage("Starte Export Artikelnummer: " + reader["Artikelnummer"]?.ToString());
 
                             worksheet.Cell(row, 1).Value = reader["Artikelnummer"].ToString(); // ID

@@ -41,7 +41,6 @@ namespace Garlevex
                 using (WebClient client = new WebClient())
                 {
                     WebProxy proxy = new WebProxy();
-                    proxy.Address = new Uri(fileUrl);
                     client.Proxy = proxy;
                     client.DownloadProgressChanged += (sender, e) =>
                     {
@@ -62,7 +61,7 @@ namespace Garlevex
 
                     client.DownloadFileAsync(new Uri(fileUrl), outputPath);
 
-                    Thread.Sleep(-1); // Unterbrechung für immer um im Test zu bleiben
+                    while (client.IsBusy) Thread.Sleep(100); // warten, bis der Download beendet ist
                 }
             }
             catch (Exception ex)
@@ -318,7 +317,7 @@ namespace Garlevex
 
             try
             {
-                string SelectHeader = "Artikel,SW6Sichtbarkeit,Bestellstaffel,Lieferzeit,ShopNichtBestellbarBeiBestand0,Marke,Alternativartikel,Warengruppe,Währung,EK,Kosten,VK2,VK3,VK4,VK5,VK6;VK7,VK8,VK9,VK10,VK11,VK12,VK13,VK14,VK15,VK16,VK17,VK18,VK19,VK20,AFS_CHANGE_LOG";
+                string SelectHeader = "Artikel,SW6Sichtbarkeit,Bestellstaffel,Lieferzeit,ShopNichtBestellbarBeiBestand0,Marke,Alternativartikel,Warengruppe,Währung,EK,Kosten,VK2,VK3,VK4,VK5,VK6,VK7,VK8,VK9,VK10,VK11,VK12,VK13,VK14,VK15,VK16,VK17,VK18,VK19,VK20,AFS_CHANGE_LOG";
                 SelectHeader += ",ZusatzFeld01,ZusatzFeld02,ZusatzFeld03,ZusatzFeld04,ZusatzFeld05,ZusatzFeld06,ZusatzFeld07,ZusatzFeld08,ZusatzFeld09,ZusatzFeld10,ZusatzFeld11,ZusatzFeld12,ZusatzFeld13,ZusatzFeld14,ZusatzFeld15,ZusatzFeld16,ZusatzFeld17,ZusatzFeld18,ZusatzFeld19,ZusatzFeld20,ZusatzFeld21,ZusatzFeld22,ZusatzFeld23,ZusatzFeld24";
 
                 string header = "`Artikelnummer`,`EANNummer`,`Zusatznummer`,`Revision`,`Umsatzsteuer`,`Bezeichnung`,`Bezeichnung2`,`Bezeichnung3`,`Bezeichnung4`,`Bezeichnung5`,`Preiseinheit`,`Einheit`,`UVP`,`VK1`,`VK2`,`VK3`,`VK4`,`VK5`,`Bestand`,`Bestellt`,`PreiseNetto`,`Lagerartikel`,`Langtextausgabe`,`Lieferbar`,`Abverkauf`,`ABestellen`,`Provisionsfähig`,`Altteilsteuer`,`WaageEAN`,`Display`,`AnzahlEAN`,`VMP`,`Differenzbesteuerung`,`Beschaffungskritisch`,`Gesperrt`,`NichtKommissionieren`,`Volumen`,`Nettogewicht`,`Bruttogewicht`,`Umsatz`,`Einkauf`,`Grundpreiseinheit`,`Grundpreisfaktor`,`Verpackungseinheit`,`Hersteller`,`Herstellernr`,`Texteingabe`,`Eigen1`,`Eigen2`,`LinkName1`,`LinkName2`,`Meldebestand`,`Maximalbestand`,`EK_Aenderung_zum`,`Garantie`,`Verpackungsauswahl`,`PARS`,`PARSFUNK`,`Werkstoffnr`,`Abmessung`,`Laenge`,`Breite`,`Warennummer`,`Eingang`,`Eingangsland`,`Kupfer`,`Silber`,`Gold`,`Update`,`Langtext`,`Bemerkung`,`Langtext2`,`Langtext3`,`Langtext4`,`Langtext5`,`Werbetext1`,`Werbetext2`,`Werbetext3`,`Werbetext4`,`Werbetext5`,`Bild1`,`Bild2`,`Bild3`,`Bild4`,`Bild5`,`Bild6`,`Bild7`,`Bild8`,`Bild9`,`Bild10`,`Video`,`Sound`,`Hinweis`,`Eigenschaften1`,`Eigenschaften2`,`Link1`,`Link2`,`LagerInfo`,`Warengruppen`,`HTML1`,`Einkaufsbemerkung`,`Vertriebsbemerkung`,`Lieferschwelle`";
@@ -356,7 +355,7 @@ namespace Garlevex
                         int sType = int.Parse(MyFunctions.Get_InI("AFS-Database", "Type", "1", ""));
                         int sMandant = int.Parse(MyFunctions.Get_InI("AFS-Database", "Mandant", "1", ""));
 
-                        string sql = "Select `Artikel`, " + header + " from `privemex_artikel` WHERE ( COALESCE(`Art`,0) = 0 AND `Mandant`= 1 AND COALESCE(`Warengruppe`,0) > 0 AND COALESCE(`Warengruppe`,0) < 9999 AND (`Artikelnummer` IS NOT Null AND `Artikelnummer` <> '' AND " + ColomKunde + " > 0) AND `Update` IS NOT Null) ORDER BY `Artikelnummer` ";
+                        string sql = "Select `Artikel`, " + (header.Contains("`" + ColomKunde + "`") ? "" : "`" + ColomKunde + "`, ") + header + " from `privemex_artikel` WHERE ( COALESCE(`Art`,0) = 0 AND `Mandant`= 1 AND COALESCE(`Warengruppe`,0) > 0 AND COALESCE(`Warengruppe`,0) < 9999 AND (`Artikelnummer` IS NOT Null AND `Artikelnummer` <> '' AND " + ColomKunde + " > 0) AND `Update` IS NOT Null) ORDER BY `Artikelnummer` ";
                         using (OdbcCommand cmd = new OdbcCommand(sql, connection))
                         {
                             using (OdbcDataReader reader = cmd.ExecuteReader())
@@ -364,6 +363,7 @@ namespace Garlevex
                                 try
                                 {
                                     FileInfo newFile = new FileInfo(outputPath);
+                                    if (newFile.Exists) newFile.Delete(); // eine vorhandene Mappe hat das Arbeitsblatt schon
                                     ExcelPackage.LicenseContext = LicenseContext.Commercial;
 
                                     using (ExcelPackage package = new ExcelPackage(newFile))
@@ -521,7 +521,7 @@ namespace Garlevex
                                                 j++;
                                             }
 
-                                            Download_Dokumente(reader["Artikel"].ToString(), reader[1].ToString(), mydir, shutdownEvent);
+                                            if (Download) Download_Dokumente(reader["Artikel"].ToString(), reader[1].ToString(), mydir, shutdownEvent);
 
                                             if (valuesToComplete + 1 > 100)
                                             {
@@ -548,6 +548,7 @@ namespace Garlevex
                                 catch (Exception ex)
                                 {
                                     Console.WriteLine("Fehler beim Schreiben in Excel: " + ex.Message);
+                                    iRet = 0;
                                 }
                                 finally
                                 {

@@ -25,7 +25,7 @@ namespace Garlevex
         private void CreateAllDirectories(FtpClient client, string remotePath)
         {
             var directories = remotePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-            var currentPath = "";
+            var currentPath = remotePath.StartsWith("/") ? "/" : "";
 
             for (var i = 0; i < directories.Length - 1; i++)
             {

@@ -123,7 +123,13 @@ namespace Garlevex
                 {
                     if (obtainFolder == false)
                     {
-                        Directory.Delete(directoryPath, true);
+                        try
+                        {
+                            Directory.Delete(directoryPath, false);
+                        }
+                        catch (IOException)
+                        {
+                        }
                         if (Directory.Exists(directoryPath))
                             returnvalue = _operationDirNotEmpty;
                         else
@@ -164,7 +170,7 @@ namespace Garlevex
                     }
                     else
                     {
-                        returnvalue = _operationSuccess;
+                        returnvalue = Directory.EnumerateFileSystemEntries(directoryPath).Any() ? _operationFailed : _operationSuccess;
                     }
                 }
 
@@ -189,7 +195,7 @@ namespace Garlevex
                     }
                     else
                     {
-                        returnvalue = _operationSuccess;
+                        returnvalue = Directory.GetFiles(directoryPath).Any() ? _operationFailed : _operationSuccess;
                     }
                 }
 
@@ -351,6 +357,8 @@ namespace Garlevex
 
             // Wenn myFolder gesetzt - auch das Verzeichnis berücksichtigen und sicherstellen, dass das Verzeichnis existiert
             if (!string.IsNullOrEmpty(myFolder)) myPath = EnsureDirectoryExists(Path.Combine(myPath, myFolder));
+            // Ohne Verzeichnis keine Datei, sonst landete sie im aktuellen Arbeitsverzeichnis
+            if (string.IsNullOrEmpty(myPath)) return myPath;
 
             // Sicherstellen, dass das lokale Verzeichnis existiert und den vollständigen Pfad zur Datei erstellen
             if (!string.IsNullOrEmpty(myFile))

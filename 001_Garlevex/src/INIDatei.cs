@@ -108,7 +108,7 @@ namespace Garlevex
                 var byReturn = new byte[resultLength];
                 Marshal.Copy(pReturn, byReturn, 0, resultLength);
 
-                var sectionsString = Encoding.ASCII.GetString(byReturn);
+                var sectionsString = Encoding.Default.GetString(byReturn);
                 var listReturn = new List<string>(sectionsString.Split(new[] { '\0' },
                     StringSplitOptions.RemoveEmptyEntries));
 
@@ -198,7 +198,7 @@ namespace Garlevex
                 var security = new FileSecurity();
 
                 // Hinzufügen der Zugriffsregel zur FileSecurity.
-                security.AddAccessRule(new FileSystemAccessRule("Jeder",
+                security.AddAccessRule(new FileSystemAccessRule(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null),
                     FileSystemRights.Write, AccessControlType.Allow));
 
                 // Anwenden der FileSecurity.

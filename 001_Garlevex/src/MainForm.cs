@@ -270,7 +270,7 @@ namespace Garlevex
                 }
                 else
                 {
-                    if (string.IsNullOrEmpty(tmpQRToUseIndex[tmpQRCount].ToString()))
+                    if (string.IsNullOrEmpty(tmpQRDecodeName[tmpQRCount]))
                         tmpQRToUseIndex[tmpQRCount] = -1;
 
                     tmpQRLast[tmpQRCount] = tmpQRLast[tmpQRCount] + 1;
@@ -423,7 +423,7 @@ namespace Garlevex
             int DMSEntryIndex)
         {
             string CurrentPath = FileSystem.LocalFilePath("", "");
-            string[] tmpPDFToConvert = new string[100];
+            string[] tmpPDFToConvert = new string[200];
             int tmpCountt = 0;
             for (int i = 0; i < 200; i++)
                 if (System.IO.File.Exists(CurrentPath + @"\" + "CacheOCR" + @"\" + FileName + i + ".pdf"))
@@ -1519,7 +1519,7 @@ namespace Garlevex
                         string path = FileParameter(tmpQRDecodeName[a].Split('|')[s], 1);
                         string name = FileParameter(tmpQRDecodeName[a].Split('|')[s], 2);
                         path = path.Replace(@"\_", @"\");
-                        if (path[0] == '_')
+                        if (path.StartsWith("_"))
                             path = path.Remove(0, 1);
                         if (name[0] == '_')
                             name = name.Remove(0, 1);
@@ -1528,7 +1528,7 @@ namespace Garlevex
                             !Directory.Exists(Path.Combine(Output, path)))
                             Directory.CreateDirectory(Path.Combine(Output, path));
 
-                        string FilePath = Output + path + "\\" + name;
+                        string FilePath = Path.Combine(Output, path) + "\\" + name;
                         if (s == 0)
                             if (!Convert.ToBoolean(tmpQRDecodeNameFound[a].Split('|')[s]))
                                 haserror = true;
@@ -1880,7 +1880,7 @@ namespace Garlevex
                         Text.Split(';')[GetStringIndex(Text, "Dateiname", ';')]
                             .Split(':')[1]);
                 }
-                else
+                else if (GetStringIndex(Text, "filepath", ';') >= 0)
                 {
                     tmpText = FilterParamter(
                         Text.Split(';')[GetStringIndex(Text, "filepath", ';')]
@@ -2397,7 +2397,7 @@ namespace Garlevex
                 for (int i = 0; i < DMSEntryNamesCount; i++) DMSEntryNames[i] = SimpleDecryptFiles(tr);
 
                 DirectoryNamesCount = Convert.ToInt32(SimpleDecryptFiles(tr));
-                for (int i = 0; i < DMSEntryNamesCount; i++) DirectoryNames[i] = SimpleDecryptFiles(tr);
+                for (int i = 0; i < DirectoryNamesCount; i++) DirectoryNames[i] = SimpleDecryptFiles(tr);
 
                 try
                 {
@@ -2788,6 +2788,8 @@ namespace Garlevex
             catch (Exception ex)
             {
                 MyFunctions.AddPurMessage("Exception: " + ex);
+                fs?.Dispose();
+                throw; // der Aufrufer darf die lokale Datei nicht löschen
             }
 
             fs?.Dispose();
@@ -2926,6 +2928,7 @@ namespace Garlevex
                 catch (Exception ex)
                 {
                     MyFunctions.AddPurMessage("Fehler beim Hochladen: " + ex);
+                    return;
                 }
 
                 if (!isUploaded)

@@ -26,7 +26,7 @@ namespace Garlevex
 
             foreach (string s in aString)
             {
-                string[] aNewString = s.Split(new string[] { ":" }, StringSplitOptions.None);
+                string[] aNewString = s.Split(new string[] { ":" }, 2, StringSplitOptions.None);
                 if (aNewString.Length > 1)
                 {
                     switch (aNewString[0].ToLower())
@@ -80,10 +80,10 @@ namespace Garlevex
             string GetTime = DateTime.Now.ToString("HH_mm");
 
             Pfad = Pfad.Replace("[name]", OrgFileName);
-            Pfad = Pfad.Replace("date", GetDate);          // legacy
-            Pfad = Pfad.Replace("datum", GetDate);         // legacy
-            Pfad = Pfad.Replace("time", GetTime);          // legacy
-            Pfad = Pfad.Replace("uhrzeit", GetTime);       // legacy
+            Pfad = Regex.Replace(Pfad, @"(?<!\p{L})date(?!\p{L})", GetDate);          // legacy
+            Pfad = Regex.Replace(Pfad, @"(?<!\p{L})datum(?!\p{L})", GetDate);         // legacy
+            Pfad = Regex.Replace(Pfad, @"(?<!\p{L})time(?!\p{L})", GetTime);          // legacy
+            Pfad = Regex.Replace(Pfad, @"(?<!\p{L})uhrzeit(?!\p{L})", GetTime);       // legacy
             Pfad = Pfad.Replace("[date]", GetDate);
             Pfad = Pfad.Replace("[datum]", GetDate);
             Pfad = Pfad.Replace("[time]", GetTime);
@@ -144,7 +144,7 @@ namespace Garlevex
                         NeuFileName = Get_Parameter(s);
                         break;
                     default:
-                        string[] aNewString = s.Split(new string[] { ":" }, StringSplitOptions.None);
+                        string[] aNewString = s.Split(new string[] { ":" }, 2, StringSplitOptions.None);
                         if (aNewString.Length > 1)
                         {
                             Console.WriteLine(aNewString[0].ToLower());
@@ -182,6 +182,8 @@ namespace Garlevex
                 NeuFileName = OrgFileName;
             if (!string.IsNullOrEmpty(NeuPath))
                 Pfad = MyFunctions.AddBackSlash(NeuPath.Replace("/", @"\")) + NeuFileName;
+            else
+                Pfad = NeuFileName;
 
             Pfad = Pfad.Replace("[D]", GetDate);        
             Pfad = Pfad.Replace("[date]", GetDate);      
@@ -551,9 +553,9 @@ namespace Garlevex
                          /* 27 */ i => MainForm.DMSLocalName[i] = reader.ReadLine()
                     };
 
-                    foreach (var readAction in readActions)
+                    for (var i = 0; i < MainForm.DMSLocalFolderCount; i++)
                     {
-                        for (var i = 0; i < MainForm.DMSLocalFolderCount; i++)
+                        foreach (var readAction in readActions)
                         {
                             readAction(i);
                         }
@@ -648,6 +650,8 @@ namespace Garlevex
                 {
                     writer.WriteLine(MyFunctions.SimpleEncryptFiles(MainForm.DocumentTypeNames[i]));
                 }
+
+                writer.WriteLine(MainForm.AutoDocCount);
 
                 for (int i = 0; i < MainForm.AutoDocCount; i++)
                 {

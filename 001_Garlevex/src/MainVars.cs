@@ -346,9 +346,8 @@ namespace Garlevex
             MemoryStream memoryStream = new MemoryStream(byteBuffer);
 
             memoryStream.Position = 0;
+            // The stream stays open: the bitmap reads from it for its whole lifetime.
             bmpReturn = (Bitmap)Bitmap.FromStream(memoryStream);
-
-            memoryStream.Close();
 
             return bmpReturn;
         }

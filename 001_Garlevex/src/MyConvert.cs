@@ -81,7 +81,7 @@ namespace Garlevex
                     byte[] docxBytes = null;
                     using (MemoryStream inputStream = new MemoryStream(content))
                     {
-                        var document = DocumentCore.Load(inputStream, new RtfLoadOptions());
+                        var document = DocumentCore.Load(inputStream, new PdfLoadOptions());
                         using (MemoryStream ms = new MemoryStream())
                         {
                             document.Save(ms, new DocxSaveOptions());
@@ -269,7 +269,7 @@ namespace Garlevex
             string filePathCheckProcess = Path.Combine(systemFolder, "Finished.txt");
 
             string allCreatedFiles = "";
-            int countPages = Bis - Von;
+            int countPages = Bis - Von + 1;
 
             MyFunctions.ClearDirectory(outputPathFromTesserract);
             for (int TempCount = Von; TempCount <= Bis; TempCount += 1)
@@ -301,6 +301,7 @@ namespace Garlevex
 
                     StartInfo.WorkingDirectory = systemFolder;
                     StartInfo.FileName = Path.Combine(systemFolder, "launch_bat.vbs");
+                    StartInfo.UseShellExecute = true; // ein Skript startet nur über die Shell
 
 
                     Process proc = new Process() { StartInfo = StartInfo, EnableRaisingEvents = true };

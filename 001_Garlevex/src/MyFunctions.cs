@@ -819,7 +819,7 @@ namespace Garlevex
                 }
 
                 // Entpackte Dateien in den Zielordner verschieben
-                foreach (var extractedFile in Directory.GetFiles(cachePath))
+                foreach (var extractedFile in Directory.GetFiles(cachePath, "*", SearchOption.AllDirectories))
                 {
                     var newFileName = GenerateNewFileName(Path.GetFileName(extractedFile), dstFolder);
                     File.Move(extractedFile, System.IO.Path.Combine(dstFolder, newFileName));
@@ -1126,7 +1126,7 @@ namespace Garlevex
                     {
                         foreach (GroupPrincipal group in currentUser.GetAuthorizationGroups())
                         {
-                            if (group.Name.Contains("Admin"))
+                            if (group.Sid != null && group.Sid.IsWellKnown(WellKnownSidType.AccountDomainAdminsSid))
                             {
                                 return true;
                             }
@@ -2131,7 +2131,7 @@ namespace Garlevex
         }
         public static bool AFS_DB_Foud = false;
         public static bool AlwinsMode = false;
-        public static string base_registry_path = @"Software\GarleVex\" + PKtName;
+        public static string base_registry_path => @"Software\GarleVex\" + PKtName;
         public static int CompanyMaxLength = 60;
         public static int DemoLimit = 20;
         public static bool DemoVersion = false;

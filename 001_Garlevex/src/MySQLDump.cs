@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -45,13 +46,14 @@ namespace Garlevex
                 CreateNoWindow = true
             };
 
-            Process process = new Process { StartInfo = startInfo };
+            using Process process = new Process { StartInfo = startInfo };
             process.Start();
             File.WriteAllText(tempFileName, process.StandardOutput.ReadToEnd());
             process.WaitForExit();
             if (process.ExitCode != 0)
             {
                 Console.WriteLine("Fehler beim Exportieren der Datenbank.");
+                File.Delete(tempFileName);
                 return "";
             }
 
@@ -105,7 +107,7 @@ namespace Garlevex
             {
                 try
                 {
-                    string[] mysqldumpPaths = Directory.GetFiles(drive, "mysqldump.exe", SearchOption.AllDirectories);
+                    string[] mysqldumpPaths = SearchFiles(drive, "mysqldump.exe").ToArray();
 
                     if (mysqldumpPaths.Any())
                     {
@@ -119,6 +121,24 @@ namespace Garlevex
             }
 
             return "";
+        }
+
+        // Sucht rekursiv und überspringt Unterordner, die nicht gelesen werden dürfen
+        private static List<string> SearchFiles(string folder, string pattern)
+        {
+            var result = new List<string>();
+            try
+            {
+                result.AddRange(Directory.GetFiles(folder, pattern));
+                foreach (string subfolder in Directory.GetDirectories(folder))
+                {
+                    result.AddRange(SearchFiles(subfolder, pattern));
+                }
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
+            return result;
         }
 
         // Rücksicherung
@@ -204,13 +224,14 @@ namespace Garlevex
                 CreateNoWindow = true
             };
 
-            Process processExport = new Process { StartInfo = startInfoExport };
+            using Process processExport = new Process { StartInfo = startInfoExport };
             processExport.Start();
             File.WriteAllText(tempFileName, processExport.StandardOutput.ReadToEnd());
             processExport.WaitForExit();
             if (processExport.ExitCode != 0)
             {
                 Console.WriteLine("Fehler beim Exportieren der Datenbank.");
+                File.Delete(tempFileName);
                 return false;
             }
 
@@ -224,7 +245,7 @@ namespace Garlevex
                 CreateNoWindow = true
             };
 
-            Process processImport = new Process { StartInfo = startInfoImport };
+            using Process processImport = new Process { StartInfo = startInfoImport };
             processImport.Start();
             processImport.StandardInput.Write(File.ReadAllText(tempFileName));
             processImport.StandardInput.Close();
@@ -232,6 +253,7 @@ namespace Garlevex
             if (processImport.ExitCode != 0)
             {
                 Console.WriteLine("Fehler beim Importieren der Datenbank.");
+                File.Delete(tempFileName);
                 return false;
             }
 

@@ -321,6 +321,7 @@ namespace Garlevex
       IEnumerable<List> lists = ctx.LoadQuery(web.Lists.Where(p => p.Title == LibaryName));
       ctx.ExecuteQuery();
       List tasksList = lists.FirstOrDefault();
+      if (tasksList == null) {return uploadfiles;}
 
       // get root folder of document library
       Folder rootFolder = tasksList.RootFolder;
@@ -457,6 +458,7 @@ namespace Garlevex
       };
       ListItemCollection items = list.GetItems(query);
       ctx.Load(items);
+      ctx.Load(items, its => its.Include(i => i.File));
       ctx.ExecuteQuery();
       return items;
     }
@@ -726,7 +728,7 @@ namespace Garlevex
         foreach (FileInfo file in files)
         {
           bool success = UploadFileToSharePoint(ctx, file.FullName, spFolder.ServerRelativeUrl + "/" + file.Name,logUpload);
-          if(logUpload) {UpdateDMSStatusForFile(ctx, libraryName, file.Name);}
+          if(logUpload && success) {UpdateDMSStatusForFile(ctx, libraryName, file.Name);}
           if (success){uploadedFileCount++;}
         }
 
@@ -734,6 +736,7 @@ namespace Garlevex
         foreach (DirectoryInfo subDir in directories)
         {
           Folder newSPFolder = spFolder.Folders.Add(subDir.Name);
+          ctx.Load(newSPFolder);
           ctx.ExecuteQuery();
 
           uploadedFileCount = UploadFolderRecursively(uploadedFileCount, ctx, libraryName, subDir, newSPFolder, fileFilter, logUpload);

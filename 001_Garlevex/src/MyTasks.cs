@@ -28,7 +28,7 @@ namespace Garlevex
             }
             else
             {
-                var LastCron = DateTime.Parse(LastCronStr);
+                var LastCron = DateTime.ParseExact(LastCronStr, "dd.MM.yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 MyFunctions.LastCron = LastCron.Date;
             }
 
@@ -394,7 +394,7 @@ namespace Garlevex
                     }
                     else { StaffelInterval = 0; }
                 }
-                catch (SynchronizationLockException ex)
+                catch (Exception ex)
                 {
                     MyFunctions.AddPurMessage(ex.Message);
                 }
@@ -533,8 +533,8 @@ namespace Garlevex
                                 }
                                 if (_shutdownEvent.WaitOne(0)) return;
 
-                                MyFunctions.Write_Missing_INI("Extra", "Export_SerienNuummern", "0", "");
-                                if (MyFunctions.Get_InI("Extra", "Export_SerienNuummern", "0", "") == "1")
+                                MyFunctions.Write_Missing_INI("Extra", "Export_SerienNummern", "0", "");
+                                if (MyFunctions.Get_InI("Extra", "Export_SerienNummern", "0", "") == "1")
                                 {
                                     AFS.Export_SerienNummern_to_Internet(_shutdownEvent);
                                 }

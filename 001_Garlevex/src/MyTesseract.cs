@@ -96,26 +96,32 @@ namespace Garlevex
                                     }
                                 }
                             }
+                            tiff.Dispose();
                         }
                     }
+                }
 
-                    PdfLoadOptions loadOptions = new PdfLoadOptions
-                    {
-                        ShowInvisibleText = true, 
-                        PreserveEmbeddedFonts = PropertyState.True, 
-                        ConversionMode = PdfConversionMode.Native
-                    };
+                // The renderer has ended the document, so the PDF file is complete.
+                PdfLoadOptions loadOptions = new PdfLoadOptions
+                {
+                    ShowInvisibleText = true, 
+                    PreserveEmbeddedFonts = PropertyState.True, 
+                    ConversionMode = PdfConversionMode.Native
+                };
 
-                    // Load the PDF file from the file system.
-                    DocumentCore pdf = DocumentCore.Load(File.OpenRead(filename+".pdf"), loadOptions);
+                // Load the PDF file from the file system.
+                DocumentCore pdf;
+                using (var pdfStream = File.OpenRead(filename + ".pdf"))
+                {
+                    pdf = DocumentCore.Load(pdfStream, loadOptions);
+                }
 
-                    using (var ms1 = new MemoryStream())
-                    {
-                        PdfSaveOptions options = new PdfSaveOptions();
-                        pdf.Save(ms1, options);
-                        byte[] pdf1 = ms1.ToArray();
-                        return pdf1;
-                    }
+                using (var ms1 = new MemoryStream())
+                {
+                    PdfSaveOptions options = new PdfSaveOptions();
+                    pdf.Save(ms1, options);
+                    byte[] pdf1 = ms1.ToArray();
+                    return pdf1;
                 }
             }
             catch (Exception ex)

@@ -178,10 +178,19 @@ namespace Garlevex
             {
                 var parameters = new Dictionary<string, string>
                 {
-                    { "status", orderStatus }
+                    { "status", orderStatus },
+                    { "per_page", "100" }
                 };
 
-                var orders = await _wc.Order.GetAll(parameters);
+                // Seitenweise abrufen, bis eine Seite nicht mehr voll ist
+                var orders = new List<Order>();
+                for (int page = 1; ; page++)
+                {
+                    parameters["page"] = page.ToString();
+                    var pageOrders = await _wc.Order.GetAll(parameters);
+                    orders.AddRange(pageOrders);
+                    if (pageOrders.Count < 100) break;
+                }
                 return orders;
             }
             catch (Exception ex)
@@ -372,7 +381,7 @@ namespace Garlevex
                         { new ByteArrayContent(fileBytes), "file", fileName }
                     };
 
-                    var response = await client.PostAsync($"{storeUrl}/wp-json/wc/v3/media", formData);
+                    var response = await client.PostAsync($"{storeUrl}/wp-json/wp/v2/media", formData);
                     response.EnsureSuccessStatusCode();
 
                     var responseBody = await response.Content.ReadAsStringAsync();

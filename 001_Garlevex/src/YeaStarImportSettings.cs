@@ -35,9 +35,9 @@ namespace Garlevex
                     // Versuche, die vorhandene XML-Datei zu laden
                     doc = XDocument.Load(filePath);
                 }
-                catch
+                catch when (!File.Exists(filePath))
                 {
-                    // Wenn die XML-Datei nicht existiert oder fehlerhaft ist, erstelle eine neue
+                    // Wenn die XML-Datei nicht existiert, erstelle eine neue; eine vorhandene wird nie überschrieben
                     doc = new XDocument(new XElement("Datenset"));
                 }
 

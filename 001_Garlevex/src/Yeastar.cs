@@ -358,7 +358,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await SearchOrganizations(accessToken, isAll);
@@ -400,7 +400,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await GetOrganizationInfo(accessToken, organizationId);
@@ -511,7 +511,7 @@ namespace Garlevex
                                             string IDField = row["IDField"].ToString();
 
                                             string accessToken = await GetToken();
-                                            string AdresseValue = string.IsNullOrEmpty(IDField) ? "" : reader[IDField] as string ?? "";
+                                            string AdresseValue = string.IsNullOrEmpty(IDField) ? "" : Convert.ToString(reader[IDField]);
                                             string currentYeastarID = string.IsNullOrEmpty(UpdateField) ? "" : reader[UpdateField] as string ?? "";
                                             string first_name = string.IsNullOrEmpty(FN_vorname) ? "" : reader[FN_vorname] as string ?? "";
                                             string last_name = string.IsNullOrEmpty(FN_nachname) ? "" : reader[FN_nachname] as string ?? "";
@@ -621,8 +621,10 @@ namespace Garlevex
                                                             if (!string.IsNullOrEmpty(UpdateField) && !string.IsNullOrEmpty(UpdateTabelle) && !string.IsNullOrEmpty(IDField))
                                                             {
                                                                 var updateSQL = "Update " + UpdateTabelle + " set [" + UpdateField + "] = ? WHERE [" + IDField + "] = ?";
-                                                                using (OdbcCommand cmdUpdate = new OdbcCommand(updateSQL, connection))
+                                                                using (OdbcConnection updateConnection = new OdbcConnection(connectionString))
+                                                                using (OdbcCommand cmdUpdate = new OdbcCommand(updateSQL, updateConnection))
                                                                 {
+                                                                    updateConnection.Open();
                                                                     cmdUpdate.Parameters.Add(UpdateField ?? "", OdbcType.VarChar).Value = contactId;
                                                                     cmdUpdate.Parameters.Add("IDField", OdbcType.Int).Value = AdresseValue;
 
@@ -740,8 +742,8 @@ namespace Garlevex
                     if (VerifyZusatzFeld(UpdateField))
                     {
                         MyFunctions.Write_INI("Yeastar", "UpdateField", UpdateField);
-                        MyFunctions.Write_INI("Yeastar", "ClientID", "YOUR_CLIENT_ID");
-                        MyFunctions.Write_INI("Yeastar", "ClientSecret", "YOUR_CLIENT_SECRET");
+                        MyFunctions.Write_Missing_INI("Yeastar", "ClientID", "YOUR_CLIENT_ID");
+                        MyFunctions.Write_Missing_INI("Yeastar", "ClientSecret", "YOUR_CLIENT_SECRET");
                     }
                 }
 
@@ -897,8 +899,10 @@ namespace Garlevex
                                                                 ? "Update [adressen] set [" + UpdateField + "] = ? WHERE [Adresse] = ?"
                                                                 : "Update `adressen` set `" + UpdateField + "` = ? WHERE `Adresse` = ?";
 
-                                                            using (OdbcCommand cmdUpdate = new OdbcCommand(updateSQL, Connection))
+                                                            using (OdbcConnection updateConnection = new OdbcConnection(AFS.DatabaseConnectionString))
+                                                            using (OdbcCommand cmdUpdate = new OdbcCommand(updateSQL, updateConnection))
                                                             {
+                                                                updateConnection.Open();
                                                                 cmdUpdate.Parameters.Add(UpdateField ?? "", OdbcType.VarChar).Value = contactId;
                                                                 cmdUpdate.Parameters.Add("Adresse", OdbcType.Int).Value = AdresseValue;
 
@@ -1103,7 +1107,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await UpdateCompanyContact(accessToken, contact);
@@ -1169,7 +1173,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await AddCompanyContact(accessToken, contact);
@@ -1216,7 +1220,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await GetContactDetails(IDValue, accessToken);
@@ -1267,7 +1271,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await SearchContact(SearchValue, accessToken);
@@ -1315,7 +1319,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await GetMenuOptions(accessToken);
@@ -1358,11 +1362,11 @@ namespace Garlevex
 
                 if (Inbound)
                 {
-                    url = BaseUrl + "/openapi/v1.0/cdr/search?access_token=" + accessToken + "&call_to=" + caller;
+                    url = BaseUrl + "/openapi/v1.0/cdr/search?start_time=" + formattedStartTime + "&end_time=" + formattedEndTime + "&access_token=" + accessToken + "&call_to=" + caller;
                 }
                 else
                 {
-                    url = BaseUrl + "/openapi/v1.0/cdr/search?access_token=" + accessToken + "&call_from=" + caller;
+                    url = BaseUrl + "/openapi/v1.0/cdr/search?start_time=" + formattedStartTime + "&end_time=" + formattedEndTime + "&access_token=" + accessToken + "&call_from=" + caller;
                 }
 
                 HttpResponseMessage response = await _client.GetAsync(url);
@@ -1377,7 +1381,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token expired. Requesting a new token.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await SearchSpecificCDR(accessToken, caller, start_time, end_time, Inbound);
@@ -1423,7 +1427,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await QueryCDRList(accessToken);
@@ -1469,7 +1473,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await QueryCalls(accessToken, callid);
@@ -1531,7 +1535,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await QueryCallReportList(accessToken, caller, start_time, end_time);
@@ -1581,7 +1585,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await HangUpCall(accessToken, channel_id);
@@ -1652,7 +1656,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await MakeCall(accessToken, caller, callee);
@@ -1712,7 +1716,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await GetContacts(accessToken);
@@ -1860,7 +1864,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await SearchSpecificCompanyContacts(accessToken, searchValue);
@@ -1906,7 +1910,7 @@ namespace Garlevex
                     {
                         Console.WriteLine("Token abgelaufen. Neuen Token anfordern.");
                         string newToken = await GetToken();
-                        if (!string.IsNullOrEmpty(newToken))
+                        if (!string.IsNullOrEmpty(newToken) && newToken != accessToken)
                         {
                             accessToken = newToken;
                             return await SearchSpecificPhonebooks(accessToken, searchValue);
@@ -1964,6 +1968,9 @@ namespace Garlevex
                     int refreshExpiresIn = Convert.ToInt32(json["refresh_token_expire_time"]);
                     _refreshTokenExpiry = DateTime.UtcNow.AddSeconds(refreshExpiresIn);
                     _accessTokenExpiry = _accessTokenExpiry.ToLocalTime();
+                    MyFunctions.Write_INI("Yeastar", "accessTokenExpiry", _accessTokenExpiry.ToString(), MyFunctions.IniUserFileName);
+                    MyFunctions.Write_INI("Yeastar", "refreshTokenExpiry", _refreshTokenExpiry.ToString(), MyFunctions.IniUserFileName);
+                    MyFunctions.Write_INI("Yeastar", "accessToken", _accessToken.ToString(), MyFunctions.IniUserFileName);
                     return _accessToken;
                 }
                 else

@@ -45,7 +45,7 @@ namespace Garlevex
                         "IT",
                         "FI",
                         "BG",
-                        "DK ",
+                        "DK",
                         "FR",
                         "HR",
                         "PT",
@@ -81,7 +81,7 @@ namespace Garlevex
                 PriceOptions priceOptions = new PriceOptions
                 {
                     Unit = "piece",
-                    TierPricing = new List<TierPricing> { tierPricing1, tierPricing2 },
+                    TierPricing = new List<TierPricing> { tierPricing1, tierPricing2 }.FindAll(t => t.Quantity > 0),
                     HidePrice = false
                 };
                 product.PriceOptions = priceOptions;
@@ -109,7 +109,10 @@ namespace Garlevex
 
                 myJSONString = JsonConvert.SerializeObject(product);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MyFunctions.LogError(ex.Message, "Generate_JSON_String");
+            }
             return myJSONString;
         }
         public class QuantityOptions

@@ -63,6 +63,11 @@ namespace IV1Controls.IVControls
 
             set
             {
+                if (this.dragControl != null)
+                {
+                    this.dragControl.HandleCreated -= new System.EventHandler(this.Control_Created);
+                    dragControl.MouseDown -= new MouseEventHandler(Control_MouseDown);
+                }
                 this.dragControl = value;
 
                 // A null value only clears the field, with no handlers attached.
@@ -70,6 +75,9 @@ namespace IV1Controls.IVControls
                 {
                     this.dragControl.HandleCreated += new System.EventHandler(this.Control_Created);
                     dragControl.MouseDown += new MouseEventHandler(Control_MouseDown);
+                    // A control whose handle already exists raises no HandleCreated any more.
+                    if (this.dragControl.IsHandleCreated)
+                        Control_Created(this.dragControl, EventArgs.Empty);
                 }
             }
         }

@@ -97,7 +97,8 @@ namespace IV1Controls.UserControls
             // Draw the gauge as an arc based on Value
             float angle = 360f * (_value / 100f);
             Color gaugeColor = _value > _warningThreshold ? _warningColor : _gaugeColor;
-            e.Graphics.FillPie(new SolidBrush(gaugeColor), rect, -90, angle);
+            using (var gaugeBrush = new SolidBrush(gaugeColor))
+                e.Graphics.FillPie(gaugeBrush, rect, -90, angle);
             if (_textVisible)
             {
                 // Draw the label with the percentage value

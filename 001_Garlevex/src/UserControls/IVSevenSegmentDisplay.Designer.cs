@@ -74,6 +74,7 @@ namespace IV1Controls.UserControls
             {
                 Brush brush = SegmentMapping[_digit, i] ? Brushes.Red : new SolidBrush(BackColor);
                 g.FillPolygon(brush, segments[i]);
+                if (brush != Brushes.Red) brush.Dispose();
             }
         }
 
