@@ -43,15 +43,15 @@ namespace Garlevex
                                 string otherImageUrls = "";
                                 mainImageUrls = AFS.GetImageUrls(reader, 1, 2);
                                 otherImageUrls = AFS.GetImageUrls(reader, 2, 11);
-                    string elmeBexKategorie = ElmeBex_Main.Get_elmeBex_Kategorie(reader);
-                    if (string.IsNullOrEmpty(elmeBexKategorie))
-                    {
-                        elmeBexKategorie = reader[MyFunctions.ElmeBexZusatzFeldName2].ToString(); 
-                        if (string.IsNullOrEmpty(elmeBexKategorie))
-                        {
-                            elmeBexKategorie = MyFunctions.Get_InI("elmeBex", "InsertCategorieID", "951b1a55ebb344389362f0017225c86a", "");
-                        }
-                    }
+                                string elmeBexKategorie = ElmeBex_Main.Get_elmeBex_Kategorie(reader);
+                                if (string.IsNullOrEmpty(elmeBexKategorie))
+                                {
+                                    elmeBexKategorie = reader[MyFunctions.ElmeBexZusatzFeldName2].ToString(); 
+                                    if (string.IsNullOrEmpty(elmeBexKategorie))
+                                    {
+                                        elmeBexKategorie = MyFunctions.Get_InI("elmeBex", "InsertCategorieID", "951b1a55ebb344389362f0017225c86a", "");
+                                    }
+                                }
                                 MyFunctions.AddPurMessage("Starte Export Artikelnummer: " + reader["Artikelnummer"]?.ToString());
 
                             worksheet.Cell(row, 1).Value = reader["Artikelnummer"].ToString(); // ID

@@ -751,15 +751,6 @@ namespace Garlevex
             if (reader.HasRows)
             {
 
-                string selectedNode = ElmeBex_Main.Get_elmeBex_Kategorie(reader);
-                if (string.IsNullOrEmpty(selectedNode))
-                {
-                    selectedNode = reader[MyFunctions.ElmeBexZusatzFeldName2].ToString(); // ElmeBex-Kategorie1
-                    if (string.IsNullOrEmpty(selectedNode))
-                    {
-                        selectedNode = MyFunctions.Get_InI("elmeBex", "InsertCategorieID", "951b1a55ebb344389362f0017225c86a", "");
-                    }
-                }
 
                 try
                 {
@@ -789,6 +780,15 @@ namespace Garlevex
                             {
                                 string main_image_url = AFS.GetImageUrls(reader, 1, 2);
                                 string other_images_urls = AFS.GetImageUrls(reader, 2, 11);
+                                string selectedNode = ElmeBex_Main.Get_elmeBex_Kategorie(reader);
+                                if (string.IsNullOrEmpty(selectedNode))
+                                {
+                                    selectedNode = reader[MyFunctions.ElmeBexZusatzFeldName2].ToString(); // ElmeBex-Kategorie1
+                                    if (string.IsNullOrEmpty(selectedNode))
+                                    {
+                                        selectedNode = MyFunctions.Get_InI("elmeBex", "InsertCategorieID", "951b1a55ebb344389362f0017225c86a", "");
+                                    }
+                                }
                                 MyFunctions.AddPurMessage("Starte Export Artikelnummer: " + reader["Artikelnummer"]?.ToString());
                                 string SingleValue = recordIndex.ToString();
                                 worksheet.Cells["A" + SingleValue].Value = reader["Artikelnummer"].ToString();
@@ -884,15 +884,6 @@ namespace Garlevex
             if (reader.HasRows)
             {
 
-                string selectedNode = ElmeBex_Main.Get_elmeBex_Kategorie(reader);
-                if (string.IsNullOrEmpty(selectedNode))
-                {
-                    selectedNode = reader[MyFunctions.ElmeBexZusatzFeldName2].ToString(); // ElmeBex-Kategorie1
-                    if (string.IsNullOrEmpty(selectedNode))
-                    {
-                        selectedNode = MyFunctions.Get_InI("elmeBex", "InsertCategorieID", "951b1a55ebb344389362f0017225c86a", "");
-                    }
-                }
 
                 try
                 {
@@ -916,6 +907,15 @@ namespace Garlevex
                         {
                             string main_image_url = AFS.GetImageUrls(reader, 1, 2);
                             string other_images_urls = AFS.GetImageUrls(reader, 2, 11);
+                            string selectedNode = ElmeBex_Main.Get_elmeBex_Kategorie(reader);
+                            if (string.IsNullOrEmpty(selectedNode))
+                            {
+                                selectedNode = reader[MyFunctions.ElmeBexZusatzFeldName2].ToString(); // ElmeBex-Kategorie1
+                                if (string.IsNullOrEmpty(selectedNode))
+                                {
+                                    selectedNode = MyFunctions.Get_InI("elmeBex", "InsertCategorieID", "951b1a55ebb344389362f0017225c86a", "");
+                                }
+                            }
                             MyFunctions.AddPurMessage("Starte Export Artikelnummer: " + reader["Artikelnummer"]?.ToString());
                             string SingleValue = recordIndex.ToString();
                             worksheet.Cells["A" + SingleValue].Value = reader["Artikelnummer"].ToString();
