@@ -16,8 +16,8 @@ namespace Ticky_Task_Printer.Tests
             App.FirstStart();
             using (var form = App.Start())
             {
-                var label = App.Get<Label>(form, "Label12");
-                var combo = App.Get<IVComboBox>(form, "ivComboBox1");
+                var label = App.Get<Label>(form, "LabelEntry");
+                var combo = App.Get<IVComboBox>(form, "ComboBoxMode");
                 combo.SelectedIndex = 1;
                 Assert.Equal("Geräteverwaltungs-Nummer:", label.Text);
                 Assert.True(App.Get<IVTextBox>(form, "TextBoxEntry").ContainsFocus);
@@ -28,8 +28,8 @@ namespace Ticky_Task_Printer.Tests
             Assert.Equal("2", App.Ini("Main", "LastSelect", App.UserIni));
             using (var form = App.Start())
             {
-                Assert.Equal(2, App.Get<IVComboBox>(form, "ivComboBox1").SelectedIndex);
-                Assert.Equal("Url:", App.Get<Label>(form, "Label12").Text);
+                Assert.Equal(2, App.Get<IVComboBox>(form, "ComboBoxMode").SelectedIndex);
+                Assert.Equal("Url:", App.Get<Label>(form, "LabelEntry").Text);
             }
         }
 
@@ -39,12 +39,12 @@ namespace Ticky_Task_Printer.Tests
             App.FirstStart();
             using (var form = App.Start())
             {
-                App.Get<IVToggleButton>(form, "ivToggleButton1").Checked = false;
+                App.Get<IVToggleButton>(form, "ToggleButtonPrinterSelect").Checked = false;
                 Assert.Equal("0", App.Ini("Main", "PrinterSelect"));
-                Assert.Equal("ohne Druckerauswahl", App.Get<Label>(form, "label2").Text);
+                Assert.Equal("ohne Druckerauswahl", App.Get<Label>(form, "LabelPrinterSelect").Text);
             }
             using (var form = App.Start())
-                Assert.False(App.Get<IVToggleButton>(form, "ivToggleButton1").Checked);
+                Assert.False(App.Get<IVToggleButton>(form, "ToggleButtonPrinterSelect").Checked);
         }
 
         [Theory]
@@ -56,7 +56,7 @@ namespace Ticky_Task_Printer.Tests
             App.Start().Dispose();
             Garlevex.MyFunctions.Write_INI("Main", "PrinterSelect", stored);
             using (var form = App.Start())
-                Assert.Equal(on, App.Get<IVToggleButton>(form, "ivToggleButton1").Checked);
+                Assert.Equal(on, App.Get<IVToggleButton>(form, "ToggleButtonPrinterSelect").Checked);
         }
 
         [Fact]
@@ -66,8 +66,8 @@ namespace Ticky_Task_Printer.Tests
             using (var form = App.Start())
             {
                 App.WithDialogs(() => App.Get<IVButton>(form, "ButtonDesign").PerformClick(), DialogResult.OK);
-                App.Get<IVToggleButton>(form, "ivToggleButton1").Checked = false;
-                App.Get<IconButton>(form, "iconButton2").PerformClick();
+                App.Get<IVToggleButton>(form, "ToggleButtonPrinterSelect").Checked = false;
+                App.Get<IconButton>(form, "IconButtonSettings").PerformClick();
                 var settings = FrmSettings.Instance;
                 Assert.True(settings.Visible);
                 Assert.False(settings.Modal);
@@ -84,7 +84,7 @@ namespace Ticky_Task_Printer.Tests
                 App.Get<IVButton>(form, "ButtonPrint").PerformClick();
                 Assert.Equal("https://neu.example/t/4711", App.ReadPrintedQrCode());
 
-                App.Get<IconButton>(form, "iconButton2").PerformClick();
+                App.Get<IconButton>(form, "IconButtonSettings").PerformClick();
                 Assert.NotSame(settings, FrmSettings.Instance);
                 Assert.True(FrmSettings.Instance.Visible);
                 App.Get<IVTextBox>(form, "TextBoxEntry").Text = "4712";
@@ -120,7 +120,7 @@ namespace Ticky_Task_Printer.Tests
             using (var form = App.Start())
             {
                 form.Location = new Point(40, 30);
-                App.Invoke(App.Get<IconPictureBox>(form, "IconPictureBox2"), "OnClick", System.EventArgs.Empty);
+                App.Invoke(App.Get<IconPictureBox>(form, "IconPictureBoxClose"), "OnClick", System.EventArgs.Empty);
                 Assert.True(form.IsDisposed);
             }
             Assert.Equal("40", App.Ini("FrmMain", "PositionLeft", App.UserIni));
@@ -145,7 +145,7 @@ namespace Ticky_Task_Printer.Tests
             App.FirstStart();
             using (var form = App.Start())
             {
-                App.Invoke(App.Get<IconPictureBox>(form, "IconPictureBox1"), "OnClick", System.EventArgs.Empty);
+                App.Invoke(App.Get<IconPictureBox>(form, "IconPictureBoxMinimize"), "OnClick", System.EventArgs.Empty);
                 for (int i = 0; i < 40 && form.WindowState != FormWindowState.Minimized; i++)
                 {
                     System.Threading.Thread.Sleep(50);

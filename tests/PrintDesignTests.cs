@@ -16,14 +16,14 @@ namespace Ticky_Task_Printer.Tests
             App.FirstStart();
             File.Delete(App.PrintedLabel);
             var form = App.Start();
-            App.Get<IVToggleButton>(form, "ivToggleButton1").Checked = false;
+            App.Get<IVToggleButton>(form, "ToggleButtonPrinterSelect").Checked = false;
             App.WithDialogs(() => App.Get<IVButton>(form, "ButtonDesign").PerformClick(), DialogResult.OK);
             return form;
         }
 
         private static void Print(FrmMain form, int mode, string entry)
         {
-            App.Get<IVComboBox>(form, "ivComboBox1").SelectedIndex = mode;
+            App.Get<IVComboBox>(form, "ComboBoxMode").SelectedIndex = mode;
             App.Get<IVTextBox>(form, "TextBoxEntry").Text = entry;
             App.Get<IVButton>(form, "ButtonPrint").PerformClick();
         }
@@ -91,7 +91,7 @@ namespace Ticky_Task_Printer.Tests
         {
             using (var form = StartDesigned())
             {
-                App.Get<IVToggleButton>(form, "ivToggleButton1").Checked = true;
+                App.Get<IVToggleButton>(form, "ToggleButtonPrinterSelect").Checked = true;
                 var shown = App.WithDialogs(() => Print(form, 0, "4711"), DialogResult.Cancel);
                 Assert.Contains("Druckoptionen", Assert.Single(shown));
                 Assert.False(File.Exists(App.PrintedLabel));
@@ -107,7 +107,7 @@ namespace Ticky_Task_Printer.Tests
             App.FirstStart();
             using (var form = App.Start())
             {
-                App.Get<IVToggleButton>(form, "ivToggleButton1").Checked = false;
+                App.Get<IVToggleButton>(form, "ToggleButtonPrinterSelect").Checked = false;
                 var shown = App.WithDialogs(() => Print(form, 0, "4711"), DialogResult.OK);
                 Assert.Contains("Ein Fehler ist aufgetreten: ", Assert.Single(shown));
                 Assert.Contains(Project, shown[0]);

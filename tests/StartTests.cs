@@ -21,7 +21,7 @@ namespace Ticky_Task_Printer.Tests
             using (var form = App.Start())
             {
                 Assert.Equal("https://other.example/?a=", App.Ini("Main", "URL"));
-                Assert.True(App.Get<IV1Controls.UserControls.IVToggleButton>(form, "ivToggleButton1").Checked);
+                Assert.True(App.Get<IV1Controls.UserControls.IVToggleButton>(form, "ToggleButtonPrinterSelect").Checked);
             }
         }
     }

@@ -31,30 +31,30 @@ namespace Ticky_Task_Printer
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmMain));
             this.PanelTitleBar = new System.Windows.Forms.Panel();
-            this.IconPictureBox2 = new FontAwesome.Sharp.IconPictureBox();
-            this.IconPictureBox1 = new FontAwesome.Sharp.IconPictureBox();
+            this.IconPictureBoxClose = new FontAwesome.Sharp.IconPictureBox();
+            this.IconPictureBoxMinimize = new FontAwesome.Sharp.IconPictureBox();
             this.LabelCaption = new System.Windows.Forms.Label();
-            this.Label12 = new System.Windows.Forms.Label();
+            this.LabelEntry = new System.Windows.Forms.Label();
             this.BackgroundWorker_ExcelImport = new System.ComponentModel.BackgroundWorker();
-            this.label1 = new System.Windows.Forms.Label();
-            this.iconButton2 = new FontAwesome.Sharp.IconButton();
-            this.label2 = new System.Windows.Forms.Label();
-            this.listLabel1 = new combit.ListLabel24.ListLabel(this.components);
-            this.ivToggleButton1 = new IV1Controls.UserControls.IVToggleButton();
+            this.LabelFocus = new System.Windows.Forms.Label();
+            this.IconButtonSettings = new FontAwesome.Sharp.IconButton();
+            this.LabelPrinterSelect = new System.Windows.Forms.Label();
+            this.ListLabelQrCode = new combit.ListLabel24.ListLabel(this.components);
+            this.ToggleButtonPrinterSelect = new IV1Controls.UserControls.IVToggleButton();
             this.ButtonPrint = new IV1Controls.UserControls.IVButton();
             this.ButtonDesign = new IV1Controls.UserControls.IVButton();
             this.TextBoxEntry = new IV1Controls.UserControls.IVTextBox();
-            this.ivComboBox1 = new IV1Controls.UserControls.IVComboBox();
+            this.ComboBoxMode = new IV1Controls.UserControls.IVComboBox();
             this.PanelTitleBar.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.IconPictureBox2)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.IconPictureBox1)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.IconPictureBoxClose)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.IconPictureBoxMinimize)).BeginInit();
             this.SuspendLayout();
             // 
             // PanelTitleBar
             // 
             this.PanelTitleBar.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(11)))), ((int)(((byte)(7)))), ((int)(((byte)(17)))));
-            this.PanelTitleBar.Controls.Add(this.IconPictureBox2);
-            this.PanelTitleBar.Controls.Add(this.IconPictureBox1);
+            this.PanelTitleBar.Controls.Add(this.IconPictureBoxClose);
+            this.PanelTitleBar.Controls.Add(this.IconPictureBoxMinimize);
             this.PanelTitleBar.Controls.Add(this.LabelCaption);
             this.PanelTitleBar.Dock = System.Windows.Forms.DockStyle.Top;
             this.PanelTitleBar.Location = new System.Drawing.Point(0, 0);
@@ -65,37 +65,37 @@ namespace Ticky_Task_Printer
             this.PanelTitleBar.MouseMove += new System.Windows.Forms.MouseEventHandler(this.MyMouseMove);
             this.PanelTitleBar.MouseUp += new System.Windows.Forms.MouseEventHandler(this.MyMouseUp);
             // 
-            // IconPictureBox2
+            // IconPictureBoxClose
             // 
-            this.IconPictureBox2.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.IconPictureBox2.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(11)))), ((int)(((byte)(7)))), ((int)(((byte)(17)))));
-            this.IconPictureBox2.ForeColor = System.Drawing.Color.Gainsboro;
-            this.IconPictureBox2.IconChar = FontAwesome.Sharp.IconChar.RectangleXmark;
-            this.IconPictureBox2.IconColor = System.Drawing.Color.Gainsboro;
-            this.IconPictureBox2.IconFont = FontAwesome.Sharp.IconFont.Auto;
-            this.IconPictureBox2.IconSize = 20;
-            this.IconPictureBox2.Location = new System.Drawing.Point(368, 8);
-            this.IconPictureBox2.Name = "IconPictureBox2";
-            this.IconPictureBox2.Size = new System.Drawing.Size(20, 20);
-            this.IconPictureBox2.TabIndex = 89;
-            this.IconPictureBox2.TabStop = false;
-            this.IconPictureBox2.Click += new System.EventHandler(this.IconPictureBox2_Click);
+            this.IconPictureBoxClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.IconPictureBoxClose.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(11)))), ((int)(((byte)(7)))), ((int)(((byte)(17)))));
+            this.IconPictureBoxClose.ForeColor = System.Drawing.Color.Gainsboro;
+            this.IconPictureBoxClose.IconChar = FontAwesome.Sharp.IconChar.RectangleXmark;
+            this.IconPictureBoxClose.IconColor = System.Drawing.Color.Gainsboro;
+            this.IconPictureBoxClose.IconFont = FontAwesome.Sharp.IconFont.Auto;
+            this.IconPictureBoxClose.IconSize = 20;
+            this.IconPictureBoxClose.Location = new System.Drawing.Point(368, 8);
+            this.IconPictureBoxClose.Name = "IconPictureBoxClose";
+            this.IconPictureBoxClose.Size = new System.Drawing.Size(20, 20);
+            this.IconPictureBoxClose.TabIndex = 89;
+            this.IconPictureBoxClose.TabStop = false;
+            this.IconPictureBoxClose.Click += new System.EventHandler(this.IconPictureBoxClose_Click);
             // 
-            // IconPictureBox1
+            // IconPictureBoxMinimize
             // 
-            this.IconPictureBox1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.IconPictureBox1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(11)))), ((int)(((byte)(7)))), ((int)(((byte)(17)))));
-            this.IconPictureBox1.ForeColor = System.Drawing.Color.Gainsboro;
-            this.IconPictureBox1.IconChar = FontAwesome.Sharp.IconChar.WindowMinimize;
-            this.IconPictureBox1.IconColor = System.Drawing.Color.Gainsboro;
-            this.IconPictureBox1.IconFont = FontAwesome.Sharp.IconFont.Auto;
-            this.IconPictureBox1.IconSize = 20;
-            this.IconPictureBox1.Location = new System.Drawing.Point(342, 8);
-            this.IconPictureBox1.Name = "IconPictureBox1";
-            this.IconPictureBox1.Size = new System.Drawing.Size(20, 20);
-            this.IconPictureBox1.TabIndex = 88;
-            this.IconPictureBox1.TabStop = false;
-            this.IconPictureBox1.Click += new System.EventHandler(this.IconPictureBox1_Click);
+            this.IconPictureBoxMinimize.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.IconPictureBoxMinimize.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(11)))), ((int)(((byte)(7)))), ((int)(((byte)(17)))));
+            this.IconPictureBoxMinimize.ForeColor = System.Drawing.Color.Gainsboro;
+            this.IconPictureBoxMinimize.IconChar = FontAwesome.Sharp.IconChar.WindowMinimize;
+            this.IconPictureBoxMinimize.IconColor = System.Drawing.Color.Gainsboro;
+            this.IconPictureBoxMinimize.IconFont = FontAwesome.Sharp.IconFont.Auto;
+            this.IconPictureBoxMinimize.IconSize = 20;
+            this.IconPictureBoxMinimize.Location = new System.Drawing.Point(342, 8);
+            this.IconPictureBoxMinimize.Name = "IconPictureBoxMinimize";
+            this.IconPictureBoxMinimize.Size = new System.Drawing.Size(20, 20);
+            this.IconPictureBoxMinimize.TabIndex = 88;
+            this.IconPictureBoxMinimize.TabStop = false;
+            this.IconPictureBoxMinimize.Click += new System.EventHandler(this.IconPictureBoxMinimize_Click);
             // 
             // LabelCaption
             // 
@@ -111,100 +111,100 @@ namespace Ticky_Task_Printer
             this.LabelCaption.MouseMove += new System.Windows.Forms.MouseEventHandler(this.MyMouseMove);
             this.LabelCaption.MouseUp += new System.Windows.Forms.MouseEventHandler(this.MyMouseUp);
             // 
-            // Label12
+            // LabelEntry
             // 
-            this.Label12.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.Label12.AutoSize = true;
-            this.Label12.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.Label12.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.Label12.Location = new System.Drawing.Point(13, 54);
-            this.Label12.Name = "Label12";
-            this.Label12.Size = new System.Drawing.Size(123, 16);
-            this.Label12.TabIndex = 234;
-            this.Label12.Text = "Aufgaben-Nummer:";
+            this.LabelEntry.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.LabelEntry.AutoSize = true;
+            this.LabelEntry.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.LabelEntry.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
+            this.LabelEntry.Location = new System.Drawing.Point(13, 54);
+            this.LabelEntry.Name = "LabelEntry";
+            this.LabelEntry.Size = new System.Drawing.Size(123, 16);
+            this.LabelEntry.TabIndex = 234;
+            this.LabelEntry.Text = "Aufgaben-Nummer:";
             // 
             // BackgroundWorker_ExcelImport
             // 
             this.BackgroundWorker_ExcelImport.WorkerReportsProgress = true;
             this.BackgroundWorker_ExcelImport.WorkerSupportsCancellation = true;
             // 
-            // label1
+            // LabelFocus
             // 
-            this.label1.AutoSize = true;
-            this.label1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(23)))), ((int)(((byte)(23)))), ((int)(((byte)(23)))));
-            this.label1.Location = new System.Drawing.Point(373, 97);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(35, 13);
-            this.label1.TabIndex = 242;
-            this.label1.Text = "label1";
+            this.LabelFocus.AutoSize = true;
+            this.LabelFocus.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(23)))), ((int)(((byte)(23)))), ((int)(((byte)(23)))));
+            this.LabelFocus.Location = new System.Drawing.Point(373, 97);
+            this.LabelFocus.Name = "LabelFocus";
+            this.LabelFocus.Size = new System.Drawing.Size(35, 13);
+            this.LabelFocus.TabIndex = 242;
+            this.LabelFocus.Text = "label1";
             // 
-            // iconButton2
+            // IconButtonSettings
             // 
-            this.iconButton2.Anchor = System.Windows.Forms.AnchorStyles.None;
-            this.iconButton2.FlatAppearance.BorderSize = 0;
-            this.iconButton2.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.iconButton2.ForeColor = System.Drawing.Color.Gainsboro;
-            this.iconButton2.IconChar = FontAwesome.Sharp.IconChar.Gear;
-            this.iconButton2.IconColor = System.Drawing.Color.Gainsboro;
-            this.iconButton2.IconFont = FontAwesome.Sharp.IconFont.Regular;
-            this.iconButton2.IconSize = 22;
-            this.iconButton2.Location = new System.Drawing.Point(0, 189);
-            this.iconButton2.Name = "iconButton2";
-            this.iconButton2.Size = new System.Drawing.Size(24, 24);
-            this.iconButton2.TabIndex = 241;
-            this.iconButton2.UseVisualStyleBackColor = true;
-            this.iconButton2.Click += new System.EventHandler(this.IconButton2_Click);
+            this.IconButtonSettings.Anchor = System.Windows.Forms.AnchorStyles.None;
+            this.IconButtonSettings.FlatAppearance.BorderSize = 0;
+            this.IconButtonSettings.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.IconButtonSettings.ForeColor = System.Drawing.Color.Gainsboro;
+            this.IconButtonSettings.IconChar = FontAwesome.Sharp.IconChar.Gear;
+            this.IconButtonSettings.IconColor = System.Drawing.Color.Gainsboro;
+            this.IconButtonSettings.IconFont = FontAwesome.Sharp.IconFont.Regular;
+            this.IconButtonSettings.IconSize = 22;
+            this.IconButtonSettings.Location = new System.Drawing.Point(0, 189);
+            this.IconButtonSettings.Name = "IconButtonSettings";
+            this.IconButtonSettings.Size = new System.Drawing.Size(24, 24);
+            this.IconButtonSettings.TabIndex = 241;
+            this.IconButtonSettings.UseVisualStyleBackColor = true;
+            this.IconButtonSettings.Click += new System.EventHandler(this.IconButtonSettings_Click);
             // 
-            // label2
+            // LabelPrinterSelect
             // 
-            this.label2.AutoSize = true;
-            this.label2.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label2.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
-            this.label2.Location = new System.Drawing.Point(73, 115);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(136, 16);
-            this.label2.TabIndex = 244;
-            this.label2.Text = "ohne Druckerauswahl";
+            this.LabelPrinterSelect.AutoSize = true;
+            this.LabelPrinterSelect.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.LabelPrinterSelect.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(224)))), ((int)(((byte)(224)))), ((int)(((byte)(224)))));
+            this.LabelPrinterSelect.Location = new System.Drawing.Point(73, 115);
+            this.LabelPrinterSelect.Name = "LabelPrinterSelect";
+            this.LabelPrinterSelect.Size = new System.Drawing.Size(136, 16);
+            this.LabelPrinterSelect.TabIndex = 244;
+            this.LabelPrinterSelect.Text = "ohne Druckerauswahl";
             // 
-            // listLabel1
+            // ListLabelQrCode
             // 
-            this.listLabel1.AutoPrinterSettingsStream = null;
-            this.listLabel1.AutoProjectStream = null;
-            this.listLabel1.DataBindingMode = combit.ListLabel24.DataBindingMode.BasicObject;
-            this.listLabel1.DrilldownAvailable = true;
-            this.listLabel1.EMFResolution = ((short)(100));
-            this.listLabel1.FileRepository = null;
-            this.listLabel1.GenericMaximumRecordCount = -1;
-            this.listLabel1.LockNextChar = 8288;
-            this.listLabel1.MaxRTFVersion = 65280;
-            this.listLabel1.PhantomSpace = 8203;
-            this.listLabel1.PreviewControl = null;
-            this.listLabel1.Unit = combit.ListLabel24.LlUnits.SysDefault;
-            this.listLabel1.UseHardwareCopiesForLabels = false;
-            this.listLabel1.UseTableSchemaForDesignMode = false;
+            this.ListLabelQrCode.AutoPrinterSettingsStream = null;
+            this.ListLabelQrCode.AutoProjectStream = null;
+            this.ListLabelQrCode.DataBindingMode = combit.ListLabel24.DataBindingMode.BasicObject;
+            this.ListLabelQrCode.DrilldownAvailable = true;
+            this.ListLabelQrCode.EMFResolution = ((short)(100));
+            this.ListLabelQrCode.FileRepository = null;
+            this.ListLabelQrCode.GenericMaximumRecordCount = -1;
+            this.ListLabelQrCode.LockNextChar = 8288;
+            this.ListLabelQrCode.MaxRTFVersion = 65280;
+            this.ListLabelQrCode.PhantomSpace = 8203;
+            this.ListLabelQrCode.PreviewControl = null;
+            this.ListLabelQrCode.Unit = combit.ListLabel24.LlUnits.SysDefault;
+            this.ListLabelQrCode.UseHardwareCopiesForLabels = false;
+            this.ListLabelQrCode.UseTableSchemaForDesignMode = false;
             // 
-            // ivToggleButton1
+            // ToggleButtonPrinterSelect
             // 
-            this.ivToggleButton1.Activated = false;
-            this.ivToggleButton1.AutoSize = true;
-            this.ivToggleButton1.Customizable = true;
-            this.ivToggleButton1.Location = new System.Drawing.Point(17, 110);
-            this.ivToggleButton1.MinimumSize = new System.Drawing.Size(50, 25);
-            this.ivToggleButton1.Name = "ivToggleButton1";
-            this.ivToggleButton1.OFF_BackBorderColor = System.Drawing.Color.LightGray;
-            this.ivToggleButton1.OFF_Text = "";
-            this.ivToggleButton1.OFF_TextColor = System.Drawing.Color.Gray;
-            this.ivToggleButton1.OFF_ToggleColor = System.Drawing.Color.Gray;
-            this.ivToggleButton1.ON_BackBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(222)))), ((int)(((byte)(19)))), ((int)(((byte)(84)))));
-            this.ivToggleButton1.ON_Text = "";
-            this.ivToggleButton1.ON_TextColor = System.Drawing.Color.White;
-            this.ivToggleButton1.ON_ToggleColor = System.Drawing.Color.White;
-            this.ivToggleButton1.Size = new System.Drawing.Size(50, 25);
-            this.ivToggleButton1.Style = IV1Controls.IVControls.ControlStyle.Squared;
-            this.ivToggleButton1.TabIndex = 243;
-            this.ivToggleButton1.Text = "#";
-            this.ivToggleButton1.UseVisualStyleBackColor = true;
-            this.ivToggleButton1.CheckedChanged += new System.EventHandler(this.IvToggleButton1_CheckedChanged);
+            this.ToggleButtonPrinterSelect.Activated = false;
+            this.ToggleButtonPrinterSelect.AutoSize = true;
+            this.ToggleButtonPrinterSelect.Customizable = true;
+            this.ToggleButtonPrinterSelect.Location = new System.Drawing.Point(17, 110);
+            this.ToggleButtonPrinterSelect.MinimumSize = new System.Drawing.Size(50, 25);
+            this.ToggleButtonPrinterSelect.Name = "ToggleButtonPrinterSelect";
+            this.ToggleButtonPrinterSelect.OFF_BackBorderColor = System.Drawing.Color.LightGray;
+            this.ToggleButtonPrinterSelect.OFF_Text = "";
+            this.ToggleButtonPrinterSelect.OFF_TextColor = System.Drawing.Color.Gray;
+            this.ToggleButtonPrinterSelect.OFF_ToggleColor = System.Drawing.Color.Gray;
+            this.ToggleButtonPrinterSelect.ON_BackBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(222)))), ((int)(((byte)(19)))), ((int)(((byte)(84)))));
+            this.ToggleButtonPrinterSelect.ON_Text = "";
+            this.ToggleButtonPrinterSelect.ON_TextColor = System.Drawing.Color.White;
+            this.ToggleButtonPrinterSelect.ON_ToggleColor = System.Drawing.Color.White;
+            this.ToggleButtonPrinterSelect.Size = new System.Drawing.Size(50, 25);
+            this.ToggleButtonPrinterSelect.Style = IV1Controls.IVControls.ControlStyle.Squared;
+            this.ToggleButtonPrinterSelect.TabIndex = 243;
+            this.ToggleButtonPrinterSelect.Text = "#";
+            this.ToggleButtonPrinterSelect.UseVisualStyleBackColor = true;
+            this.ToggleButtonPrinterSelect.CheckedChanged += new System.EventHandler(this.ToggleButtonPrinterSelect_CheckedChanged);
             // 
             // ButtonPrint
             // 
@@ -290,30 +290,30 @@ namespace Ticky_Task_Printer
             this.TextBoxEntry.KeyDown += new System.Windows.Forms.KeyEventHandler(this.TextBoxEntry_KeyDown);
             this.TextBoxEntry.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.TextBoxEntry_KeyPress);
             // 
-            // ivComboBox1
+            // ComboBoxMode
             // 
-            this.ivComboBox1.AutoCompleteMode = System.Windows.Forms.AutoCompleteMode.None;
-            this.ivComboBox1.AutoCompleteSource = System.Windows.Forms.AutoCompleteSource.None;
-            this.ivComboBox1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(23)))), ((int)(((byte)(23)))), ((int)(((byte)(23)))));
-            this.ivComboBox1.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(132)))), ((int)(((byte)(129)))), ((int)(((byte)(132)))));
-            this.ivComboBox1.BorderRadius = 0;
-            this.ivComboBox1.BorderSize = 1;
-            this.ivComboBox1.Customizable = true;
-            this.ivComboBox1.DataSource = null;
-            this.ivComboBox1.DropDownBackColor = System.Drawing.SystemColors.Window;
-            this.ivComboBox1.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDown;
-            this.ivComboBox1.DropDownTextColor = System.Drawing.SystemColors.WindowText;
-            this.ivComboBox1.IconColor = System.Drawing.Color.Gainsboro;
-            this.ivComboBox1.ItemDataList = ((System.Collections.Generic.List<IV1Controls.UserControls.ComboBoxItem>)(resources.GetObject("ivComboBox1.ItemDataList")));
-            this.ivComboBox1.Location = new System.Drawing.Point(212, 40);
-            this.ivComboBox1.Name = "ivComboBox1";
-            this.ivComboBox1.Padding = new System.Windows.Forms.Padding(2);
-            this.ivComboBox1.SelectedIndex = -1;
-            this.ivComboBox1.Size = new System.Drawing.Size(174, 32);
-            this.ivComboBox1.Style = IV1Controls.IVControls.ControlStyle.Squared;
-            this.ivComboBox1.TabIndex = 245;
-            this.ivComboBox1.Texts = "";
-            this.ivComboBox1.OnSelectedIndexChanged += new System.EventHandler(this.IvComboBox1_OnSelectedIndexChanged);
+            this.ComboBoxMode.AutoCompleteMode = System.Windows.Forms.AutoCompleteMode.None;
+            this.ComboBoxMode.AutoCompleteSource = System.Windows.Forms.AutoCompleteSource.None;
+            this.ComboBoxMode.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(23)))), ((int)(((byte)(23)))), ((int)(((byte)(23)))));
+            this.ComboBoxMode.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(132)))), ((int)(((byte)(129)))), ((int)(((byte)(132)))));
+            this.ComboBoxMode.BorderRadius = 0;
+            this.ComboBoxMode.BorderSize = 1;
+            this.ComboBoxMode.Customizable = true;
+            this.ComboBoxMode.DataSource = null;
+            this.ComboBoxMode.DropDownBackColor = System.Drawing.SystemColors.Window;
+            this.ComboBoxMode.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDown;
+            this.ComboBoxMode.DropDownTextColor = System.Drawing.SystemColors.WindowText;
+            this.ComboBoxMode.IconColor = System.Drawing.Color.Gainsboro;
+            this.ComboBoxMode.ItemDataList = ((System.Collections.Generic.List<IV1Controls.UserControls.ComboBoxItem>)(resources.GetObject("ComboBoxMode.ItemDataList")));
+            this.ComboBoxMode.Location = new System.Drawing.Point(212, 40);
+            this.ComboBoxMode.Name = "ComboBoxMode";
+            this.ComboBoxMode.Padding = new System.Windows.Forms.Padding(2);
+            this.ComboBoxMode.SelectedIndex = -1;
+            this.ComboBoxMode.Size = new System.Drawing.Size(174, 32);
+            this.ComboBoxMode.Style = IV1Controls.IVControls.ControlStyle.Squared;
+            this.ComboBoxMode.TabIndex = 245;
+            this.ComboBoxMode.Texts = "";
+            this.ComboBoxMode.OnSelectedIndexChanged += new System.EventHandler(this.ComboBoxMode_OnSelectedIndexChanged);
             // 
             // FrmMain
             // 
@@ -321,14 +321,14 @@ namespace Ticky_Task_Printer
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(23)))), ((int)(((byte)(23)))), ((int)(((byte)(23)))));
             this.ClientSize = new System.Drawing.Size(398, 214);
-            this.Controls.Add(this.ivComboBox1);
-            this.Controls.Add(this.label2);
-            this.Controls.Add(this.ivToggleButton1);
+            this.Controls.Add(this.ComboBoxMode);
+            this.Controls.Add(this.LabelPrinterSelect);
+            this.Controls.Add(this.ToggleButtonPrinterSelect);
             this.Controls.Add(this.PanelTitleBar);
             this.Controls.Add(this.ButtonPrint);
-            this.Controls.Add(this.Label12);
-            this.Controls.Add(this.label1);
-            this.Controls.Add(this.iconButton2);
+            this.Controls.Add(this.LabelEntry);
+            this.Controls.Add(this.LabelFocus);
+            this.Controls.Add(this.IconButtonSettings);
             this.Controls.Add(this.ButtonDesign);
             this.Controls.Add(this.TextBoxEntry);
             this.ForeColor = System.Drawing.Color.Gainsboro;
@@ -342,8 +342,8 @@ namespace Ticky_Task_Printer
             this.Load += new System.EventHandler(this.FrmMain_Load);
             this.PanelTitleBar.ResumeLayout(false);
             this.PanelTitleBar.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.IconPictureBox2)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.IconPictureBox1)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.IconPictureBoxClose)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.IconPictureBoxMinimize)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -352,19 +352,19 @@ namespace Ticky_Task_Printer
         #endregion
 
         private System.Windows.Forms.Panel PanelTitleBar;
-        private FontAwesome.Sharp.IconPictureBox IconPictureBox2;
-        private FontAwesome.Sharp.IconPictureBox IconPictureBox1;
+        private FontAwesome.Sharp.IconPictureBox IconPictureBoxClose;
+        private FontAwesome.Sharp.IconPictureBox IconPictureBoxMinimize;
         private System.Windows.Forms.Label LabelCaption;
         private IV1Controls.UserControls.IVButton ButtonPrint;
-        private System.Windows.Forms.Label Label12;
+        private System.Windows.Forms.Label LabelEntry;
         private System.ComponentModel.BackgroundWorker BackgroundWorker_ExcelImport;
-        private System.Windows.Forms.Label label1;
-        private FontAwesome.Sharp.IconButton iconButton2;
+        private System.Windows.Forms.Label LabelFocus;
+        private FontAwesome.Sharp.IconButton IconButtonSettings;
         private IV1Controls.UserControls.IVButton ButtonDesign;
         private IV1Controls.UserControls.IVTextBox TextBoxEntry;
-        private System.Windows.Forms.Label label2;
-        private IV1Controls.UserControls.IVToggleButton ivToggleButton1;
-        private combit.ListLabel24.ListLabel listLabel1;
-        private IV1Controls.UserControls.IVComboBox ivComboBox1;
+        private System.Windows.Forms.Label LabelPrinterSelect;
+        private IV1Controls.UserControls.IVToggleButton ToggleButtonPrinterSelect;
+        private combit.ListLabel24.ListLabel ListLabelQrCode;
+        private IV1Controls.UserControls.IVComboBox ComboBoxMode;
     }
 }

@@ -165,18 +165,18 @@ namespace Ticky_Task_Printer
 
 
             // Any stored value other than "1" leaves the toggle off.
-            ivToggleButton1.Checked = MyFunctions.Get_InI("Main", "PrinterSelect", "0", "") == "1" ? true : false;
+            ToggleButtonPrinterSelect.Checked = MyFunctions.Get_InI("Main", "PrinterSelect", "0", "") == "1";
             // Item order is what SelectedIndex 0, 1 and 2 mean in PrintDesign and
-            // IvComboBox1_OnSelectedIndexChanged. The items must exist before the saved index is
+            // ComboBoxMode_OnSelectedIndexChanged. The items must exist before the saved index is
             // applied.
-            ivComboBox1.Items.Add("Aufgabe");
-            ivComboBox1.Items.Add("Geräteverwaltung");
-            ivComboBox1.Items.Add("Url");
+            ComboBoxMode.Items.Add("Aufgabe");
+            ComboBoxMode.Items.Add("Geräteverwaltung");
+            ComboBoxMode.Items.Add("Url");
             // Unlike the other keys, the last mode is kept in the file named by IniUserFileName;
             // the default "0" selects the task mode.
             var last = MyFunctions.Get_InI("Main", "LastSelect", "0", MyFunctions.IniUserFileName);
 
-            ivComboBox1.SelectedIndex = Convert.ToInt16(last);
+            ComboBoxMode.SelectedIndex = Convert.ToInt16(last);
 
         }
 
@@ -281,17 +281,17 @@ namespace Ticky_Task_Printer
             }
         }
 
-        private void IconPictureBox2_Click(object sender, EventArgs e)
+        private void IconPictureBoxClose_Click(object sender, EventArgs e)
         {
-            label1.Focus();
+            LabelFocus.Focus();
             Application.DoEvents();
 
             Close();
         }
 
-        private void IconPictureBox1_Click(object sender, EventArgs e)
+        private void IconPictureBoxMinimize_Click(object sender, EventArgs e)
         {
-            label1.Focus();
+            LabelFocus.Focus();
             Application.DoEvents();
 
             this.WindowState = FormWindowState.Minimized;
@@ -303,7 +303,7 @@ namespace Ticky_Task_Printer
             // earlier values.
             if (this.WindowState != FormWindowState.Minimized)
             {
-                MyFunctions.Write_INI("Main", "LastSelect", ivComboBox1.SelectedIndex.ToString(), MyFunctions.IniUserFileName);
+                MyFunctions.Write_INI("Main", "LastSelect", ComboBoxMode.SelectedIndex.ToString(), MyFunctions.IniUserFileName);
                 MyFunctions.Save_Form(this);
             }
         }
@@ -334,12 +334,12 @@ namespace Ticky_Task_Printer
                 }
             }
 
-            var aufgaben = new a<string>(PKTName);
+            var aufgaben = new LabelDataSource<string>(PKTName);
 
 
             // The data source is replaced on every call, so each print or design run starts from a
             // new provider.
-            listLabel1.DataSource = new combit.ListLabel24.DataProviders.ObjectDataProvider(aufgaben);
+            ListLabelQrCode.DataSource = new combit.ListLabel24.DataProviders.ObjectDataProvider(aufgaben);
 
 
 
@@ -347,23 +347,23 @@ namespace Ticky_Task_Printer
             var MyPathConfigFile = Path.Combine(MainForm.BasisFolder, "QrCode.lbl");
 
 
-            listLabel1.LicensingInfo = "YOUR_LICENSING_INFO";
-            listLabel1.AutoProjectFile = MyPathConfigFile;
+            ListLabelQrCode.LicensingInfo = "YOUR_LICENSING_INFO";
+            ListLabelQrCode.AutoProjectFile = MyPathConfigFile;
 
-            listLabel1.AutoProjectType = LlProject.Label;
+            ListLabelQrCode.AutoProjectType = LlProject.Label;
             // The project file is fixed, so no file-selection dialog is offered.
-            listLabel1.AutoShowSelectFile = false;
+            ListLabelQrCode.AutoShowSelectFile = false;
 
             // Modes 0 and 1 append the entry to the stored prefix, so entry 4711 becomes the
             // prefix followed by 4711. Mode 2 uses the entry as the whole URL. An empty stored
             // prefix leaves only the entry.
-            if (ivComboBox1.SelectedIndex == 0) listLabel1.Variables.Add("Url", MyFunctions.Get_InI("Main", "URL", "", "") + TextBoxEntry.Text, LlFieldType.Barcode_QRCode);
-            else if (ivComboBox1.SelectedIndex == 1) listLabel1.Variables.Add("Url", MyFunctions.Get_InI("Main", "URL-Geräteverwaltung", "", "") + TextBoxEntry.Text, LlFieldType.Barcode_QRCode);
-            else listLabel1.Variables.Add("Url", TextBoxEntry.Text??"", LlFieldType.Barcode_QRCode);
+            if (ComboBoxMode.SelectedIndex == 0) ListLabelQrCode.Variables.Add("Url", MyFunctions.Get_InI("Main", "URL", "", "") + TextBoxEntry.Text, LlFieldType.Barcode_QRCode);
+            else if (ComboBoxMode.SelectedIndex == 1) ListLabelQrCode.Variables.Add("Url", MyFunctions.Get_InI("Main", "URL-Geräteverwaltung", "", "") + TextBoxEntry.Text, LlFieldType.Barcode_QRCode);
+            else ListLabelQrCode.Variables.Add("Url", TextBoxEntry.Text??"", LlFieldType.Barcode_QRCode);
 
 
             // Fixed title text, available to the layout as the variable Titel.
-            listLabel1.Variables.Add("Titel", "Nordwerk Service", LlFieldType.Text);
+            ListLabelQrCode.Variables.Add("Titel", "Nordwerk Service", LlFieldType.Text);
 
             try
             {
@@ -372,17 +372,17 @@ namespace Ticky_Task_Printer
                 if (Print)
                 {
                     // Preview files go to the user's temp folder.
-                    listLabel1.Core.LlPreviewSetTempPath(System.IO.Path.GetTempPath());
+                    ListLabelQrCode.Core.LlPreviewSetTempPath(System.IO.Path.GetTempPath());
 
                     // Read from the INI at print time with a default of "1", so the toggle's last
                     // write decides whether the print options dialog appears.
-                    if (MyFunctions.Get_InI("Main","PrinterSelect","1","")=="1")    listLabel1.AutoShowPrintOptions = true;
-                    else listLabel1.AutoShowPrintOptions = false;
-                    listLabel1.Print();
+                    if (MyFunctions.Get_InI("Main","PrinterSelect","1","")=="1")    ListLabelQrCode.AutoShowPrintOptions = true;
+                    else ListLabelQrCode.AutoShowPrintOptions = false;
+                    ListLabelQrCode.Print();
                 }
                 else
                 {
-                    listLabel1.Design();
+                    ListLabelQrCode.Design();
                 }
 
             }
@@ -398,25 +398,25 @@ namespace Ticky_Task_Printer
             }
         }
 
-        private void IconButton2_Click(object sender, EventArgs e)
+        private void IconButtonSettings_Click(object sender, EventArgs e)
         {
-            label1.Focus();
+            LabelFocus.Focus();
             // Show opens the settings form modeless, so this window stays usable.
             FrmSettings.Instance.Show();
         }
 
-        private void IvToggleButton1_CheckedChanged(object sender, EventArgs e)
+        private void ToggleButtonPrinterSelect_CheckedChanged(object sender, EventArgs e)
         {
             // The choice is written at once rather than on close, so the next print already reads
             // it.
-            if (ivToggleButton1.Checked)
+            if (ToggleButtonPrinterSelect.Checked)
             {
-                label2.Text = "mit Druckerauswahl";
+                LabelPrinterSelect.Text = "mit Druckerauswahl";
                 MyFunctions.Write_INI("Main", "PrinterSelect", "1", "");
             }
             else
             {
-                label2.Text = "ohne Druckerauswahl";
+                LabelPrinterSelect.Text = "ohne Druckerauswahl";
                 MyFunctions.Write_INI("Main", "PrinterSelect", "0", "");
             }
         }
@@ -437,13 +437,13 @@ namespace Ticky_Task_Printer
             
         }
 
-        private void IvComboBox1_OnSelectedIndexChanged(object sender, EventArgs e)
+        private void ComboBoxMode_OnSelectedIndexChanged(object sender, EventArgs e)
         {
             // Only the caption changes here; PrintDesign reads SelectedIndex again when it builds
             // the URL.
-            if (ivComboBox1.SelectedIndex == 0) Label12.Text = "Aufgaben-Nummer:";
-            else if (ivComboBox1.SelectedIndex == 1) Label12.Text = "Geräteverwaltungs-Nummer:";
-            else Label12.Text = "Url:";
+            if (ComboBoxMode.SelectedIndex == 0) LabelEntry.Text = "Aufgaben-Nummer:";
+            else if (ComboBoxMode.SelectedIndex == 1) LabelEntry.Text = "Geräteverwaltungs-Nummer:";
+            else LabelEntry.Text = "Url:";
             TextBoxEntry.Focus();
         }
     }

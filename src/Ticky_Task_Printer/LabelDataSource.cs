@@ -5,9 +5,9 @@ namespace Ticky_Task_Printer
     /// <summary>
     /// The label's data source: one record holding the given value.
     /// </summary>
-    public class a<T> : List<T>
+    public class LabelDataSource<T> : List<T>
     {
-        public a(T value)
+        public LabelDataSource(T value)
         {
             Add(value);
         }
