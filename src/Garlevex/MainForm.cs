@@ -374,8 +374,8 @@ namespace Garlevex
 
             object paramMissing = Type.Missing;
 
-            object pathdocx = (object)baseAppPath;
-            object pathpdf = (object)destinationPath;
+            object pathdocx = baseAppPath;
+            object pathpdf = destinationPath;
             Microsoft.Office.Interop.Word.Application application =
                 (Microsoft.Office.Interop.Word.Application)Activator.CreateInstance(
                     Type.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")));
@@ -955,8 +955,7 @@ namespace Garlevex
 
         public static void ConvertToPDFASimple(string FileName, bool UsePDFA)
         {
-            bool tmp2024 = UsePDFA;
-            if (tmp2024)
+            if (UsePDFA)
             {
                 var loadOptions = new SautinSoft.Document.PdfLoadOptions();
 
@@ -2470,8 +2469,7 @@ namespace Garlevex
 
         public static void QRToPDFA_Upload(string FilePath, Microsoft.SharePoint.Client.ClientContext ctx, int QRIndex, int DMSEntryIndex)
         {
-            bool tmp0944 = DMSUsePDFA[DMSEntryIndex];
-            if (tmp0944)
+            if (DMSUsePDFA[DMSEntryIndex])
             {
                 var loadOptions = new SautinSoft.Document.PdfLoadOptions();
 

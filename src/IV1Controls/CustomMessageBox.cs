@@ -162,9 +162,9 @@ namespace IV1Controls
 
             // The close icon is placed 25 pixels from the computed right edge and anchored
             // top-right inside the title bar.
-            IconPictureBox minimizeIconPictureBox = new IconPictureBox
+            IconPictureBox closeIconPictureBox = new IconPictureBox
             {
-                Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right)),
+                Anchor = AnchorStyles.Top | AnchorStyles.Right,
                 Flip = FontAwesome.Sharp.FlipOrientation.Normal,
                 BorderStyle = System.Windows.Forms.BorderStyle.None,
                 BackColor = MainColorVars.RGBColors.FormBackColor,
@@ -180,8 +180,8 @@ namespace IV1Controls
             };
             // Closing a modal form without a button makes ShowDialog return DialogResult.Cancel,
             // even when the dialog offers only OK or Yes/No.
-            minimizeIconPictureBox.Click += (s, e) => inputBox.Close();
-            titleBar.Controls.Add(minimizeIconPictureBox);
+            closeIconPictureBox.Click += (s, e) => inputBox.Close();
+            titleBar.Controls.Add(closeIconPictureBox);
 
             // Drag state shared by the six handlers below through closure capture; it lives only
             // as long as this dialog.
@@ -350,9 +350,9 @@ namespace IV1Controls
             titleBar.Controls.Add(titleLabel);
 
             // X-Symbol zum Schließen der Box
-            IconPictureBox iconPictureBox1 = new IconPictureBox
+            IconPictureBox closeIconPictureBox = new IconPictureBox
             {
-                Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right)),
+                Anchor = AnchorStyles.Top | AnchorStyles.Right,
                 Flip = FontAwesome.Sharp.FlipOrientation.Normal,
                 BorderStyle = System.Windows.Forms.BorderStyle.None,
                 BackColor = MainColorVars.RGBColors.FormBackColor,
@@ -366,8 +366,8 @@ namespace IV1Controls
                 TabIndex = 95,
                 TabStop = false
             };
-            iconPictureBox1.Click += (s, e) => inputBox.Close();
-            titleBar.Controls.Add(iconPictureBox1);
+            closeIconPictureBox.Click += (s, e) => inputBox.Close();
+            titleBar.Controls.Add(closeIconPictureBox);
 
             // Implementing window dragging
             bool isDragging = false;
@@ -532,9 +532,9 @@ namespace IV1Controls
             titleBar.Controls.Add(titleLabel);
 
             // X-Symbol zum Schließen der Box
-            IconPictureBox iconPictureBox1 = new IconPictureBox
+            IconPictureBox closeIconPictureBox = new IconPictureBox
             {
-                Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right)),
+                Anchor = AnchorStyles.Top | AnchorStyles.Right,
                 Flip = FontAwesome.Sharp.FlipOrientation.Normal,
                 BorderStyle = System.Windows.Forms.BorderStyle.None,
                 BackColor = MainColorVars.RGBColors.FormBackColor,
@@ -548,8 +548,8 @@ namespace IV1Controls
                 TabIndex = 95,
                 TabStop = false
             };
-            iconPictureBox1.Click += (s, e) => inputBox.Close();
-            titleBar.Controls.Add(iconPictureBox1);
+            closeIconPictureBox.Click += (s, e) => inputBox.Close();
+            titleBar.Controls.Add(closeIconPictureBox);
 
             // Implementing window dragging
             bool isDragging = false;
@@ -688,7 +688,7 @@ namespace IV1Controls
             {
                 BackColor = MainColorVars.RGBColors.TitleBar,
                 Dock = DockStyle.Top,
-                Height = 35
+                Height = titleBarHeight
             };
             inputBox.Controls.Add(titleBar);
 
@@ -703,9 +703,9 @@ namespace IV1Controls
             titleBar.Controls.Add(titleLabel);
 
             // X-Symbol zum Schließen der Box
-            IconPictureBox iconPictureBox1 = new IconPictureBox
+            IconPictureBox closeIconPictureBox = new IconPictureBox
             {
-                Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right)),
+                Anchor = AnchorStyles.Top | AnchorStyles.Right,
                 Flip = FontAwesome.Sharp.FlipOrientation.Normal,
                 BorderStyle = System.Windows.Forms.BorderStyle.None,
                 BackColor = MainColorVars.RGBColors.FormBackColor,
@@ -719,8 +719,8 @@ namespace IV1Controls
                 TabIndex = 95,
                 TabStop = false
             };
-            iconPictureBox1.Click += (s, e) => inputBox.Close();
-            titleBar.Controls.Add(iconPictureBox1);
+            closeIconPictureBox.Click += (s, e) => inputBox.Close();
+            titleBar.Controls.Add(closeIconPictureBox);
 
             // Implementing window dragging
             bool isDragging = false;
